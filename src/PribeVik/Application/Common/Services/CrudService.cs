@@ -1,0 +1,75 @@
+using Mapster;
+using Microsoft.EntityFrameworkCore;
+using PribeVik.Common.Models;
+using PribeVik.Common.Models.Responses;
+using PribeVik.Domain.Common;
+using PribeVik.Infrastructure.Persistence;
+using PribeVik.Infrastructure.Reports;
+
+namespace PribeVik.Application.Common.Services;
+
+/// <summary>
+/// Create, get, list, update, soft delete and report for one entity. A rule passed as
+/// <c>validate</c> returns the failure message, or null when the entity may be saved.
+/// </summary>
+public abstract class CrudService<TEntity>(ApplicationDbContext db, string entityName) where TEntity : BaseEntity
+{
+    protected readonly ApplicationDbContext Db = db;
+    protected DbSet<TEntity> Set => Db.Set<TEntity>();
+    protected string NotFound => $"{entityName} not found";
+
+    protected async Task<Response<TRes>> CreateAsync<TRes>(TEntity entity, Func<TEntity, Task<string>> validate = null)
+    {
+        var error = validate == null ? null : await validate(entity);
+        if (error != null) return Response<TRes>.Failure(error);
+        Set.Add(entity);
+        await Db.SaveChangesAsync();
+        return Response<TRes>.Success(entity.Adapt<TRes>(), $"{entityName} created successfully");
+    }
+
+    protected Task<Response<TRes>> CreateAsync<TRes>(object request, Func<TEntity, Task<string>> validate = null) =>
+        CreateAsync<TRes>(request.Adapt<TEntity>(), validate);
+
+    protected async Task<Response<TDto>> GetByIdAsync<TDto>(long id)
+    {
+        var dto = await Set.Where(e => e.Id == id).ProjectToType<TDto>().FirstOrDefaultAsync();
+        return dto == null ? Response<TDto>.Failure(NotFound) : Response<TDto>.Success(dto, $"{entityName} retrieved successfully");
+    }
+
+    protected async Task<Response<ResponseListDto<TDto>>> GetListAsync<TDto>(IQueryable<TEntity> query, PagedRequestDto request) =>
+        Response<ResponseListDto<TDto>>.Success(
+            await query.OrderByDescending(e => e.Id).ProjectToType<TDto>().ToPagedListAsync(request),
+            $"{entityName} list retrieved successfully");
+
+    protected async Task<Response<bool>> UpdateAsync(long id, object request, Func<TEntity, Task<string>> validate = null)
+    {
+        var entity = await Set.FirstOrDefaultAsync(e => e.Id == id);
+        if (entity == null) return Response<bool>.Failure(NotFound);
+        request.Adapt(entity);
+        entity.Id = id;
+        var error = validate == null ? null : await validate(entity);
+        if (error != null) return Response<bool>.Failure(error);
+        await Db.SaveChangesAsync();
+        return Response<bool>.Success(true, $"{entityName} updated successfully");
+    }
+
+    protected async Task<Response<bool>> DeleteAsync(long id, Func<TEntity, Task<string>> validate = null)
+    {
+        var entity = await Set.FirstOrDefaultAsync(e => e.Id == id);
+        if (entity == null) return Response<bool>.Failure(NotFound);
+        var error = validate == null ? null : await validate(entity);
+        if (error != null) return Response<bool>.Failure(error);
+        Set.Remove(entity);
+        await Db.SaveChangesAsync();
+        return Response<bool>.Success(true, $"{entityName} deleted successfully");
+    }
+
+    /// <summary>
+    /// Every row of the list query, newest first, with the columns of <typeparamref name="TDto"/>.
+    /// </summary>
+    protected async Task<Response<byte[]>> ReportAsync<TDto>(IQueryable<TEntity> query, string format)
+    {
+        var rows = await query.OrderByDescending(e => e.Id).ProjectToType<TDto>().ToListAsync();
+        return Response<byte[]>.Success(ReportGenerator.Generate($"{entityName} Report", rows, format), "Report generated successfully");
+    }
+}

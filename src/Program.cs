@@ -1,0 +1,76 @@
+using System.Text;
+using Microsoft.AspNetCore.Authentication.JwtBearer;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.FileProviders;
+using Microsoft.Extensions.Options;
+using Microsoft.IdentityModel.Tokens;
+using PribeVik.Infrastructure.Identity;
+using PribeVik.Infrastructure.Persistence;
+using PribeVik.NotificationHub;
+using PribeVik.WebAPI.Extensions;
+using Swashbuckle.AspNetCore.SwaggerGen;
+
+var builder = WebApplication.CreateBuilder(args);
+var services = builder.Services;
+var configuration = builder.Configuration;
+
+services.AddControllers();
+services.AddEndpointsApiExplorer();
+services.AddSwaggerExtension();
+services.AddSignalR();
+services.AddHttpContextAccessor();
+services.AddHttpClient();
+services.AddDbContext<ApplicationDbContext>(o => o.UseSqlite(configuration.GetConnectionString("DefaultConnection")));
+services.AddScoped<JwtTokenService>();
+
+// Every class that implements an interface of an Application ".Interfaces" namespace serves it.
+foreach (var type in typeof(Program).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract))
+    foreach (var contract in type.GetInterfaces().Where(i => i.Namespace?.StartsWith("PribeVik.Application.") == true && i.Namespace.EndsWith(".Interfaces")))
+        services.AddScoped(contract, type);
+
+var jwt = configuration.GetSection("Jwt");
+services.AddAuthentication(JwtBearerDefaults.AuthenticationScheme).AddJwtBearer(o =>
+{
+    o.TokenValidationParameters = new TokenValidationParameters
+    {
+        ValidIssuer = jwt["Issuer"],
+        ValidAudience = jwt["Audience"],
+        IssuerSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(jwt["Key"]))
+    };
+    o.Events = new JwtBearerEvents
+    {
+        OnMessageReceived = context =>
+        {
+            var token = context.Request.Query["access_token"];
+            if (!string.IsNullOrEmpty(token) && context.Request.Path.StartsWithSegments("/hubs"))
+                context.Token = token;
+            return Task.CompletedTask;
+        }
+    };
+});
+services.AddAuthorization();
+
+var app = builder.Build();
+
+using (var scope = app.Services.CreateScope())
+    await DbSeeder.SeedAsync(scope.ServiceProvider);
+
+app.UseSwagger();
+app.UseSwaggerUI(o =>
+{
+    foreach (var doc in app.Services.GetRequiredService<IOptions<SwaggerGenOptions>>().Value.SwaggerGeneratorOptions.SwaggerDocs)
+        o.SwaggerEndpoint($"/swagger/{doc.Key}/swagger.json", doc.Value.Title);
+});
+
+var uploads = Path.Combine(app.Environment.ContentRootPath, configuration["FileStorage:RootPath"] ?? "wwwroot/uploads");
+Directory.CreateDirectory(uploads);
+app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(uploads), RequestPath = "/uploads" });
+
+app.UseAuthentication();
+app.UseAuthorization();
+app.MapControllers();
+app.MapHub<SignalrHub>("/hubs/notifications");
+
+app.Run();
+
+public partial class Program;
