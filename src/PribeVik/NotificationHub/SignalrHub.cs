@@ -1,7 +1,8 @@
 using System.Collections.Concurrent;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.SignalR;
-using PribeVik.Application.Iam.Interfaces;
+using System.Security.Claims;
+using PribeVik.Infrastructure.Identity;
 
 namespace PribeVik.NotificationHub;
 
@@ -15,7 +16,7 @@ public class ConnectedUser
 }
 
 [Authorize]
-public class SignalrHub(ICurrentUserService currentUser) : Hub
+public class SignalrHub : Hub
 {
     private static readonly ConcurrentDictionary<string, ConnectedUser> Connections = new();
 
@@ -23,14 +24,16 @@ public class SignalrHub(ICurrentUserService currentUser) : Hub
 
     public static ConnectedUser GetUserConnectionInfo(long userId) => Connections.Values.FirstOrDefault(c => c.UserId == userId);
 
+    // Claims come from the connection: IHttpContextAccessor has no request here under long polling.
     public override Task OnConnectedAsync()
     {
+        var user = Context.User;
         Connections[Context.ConnectionId] = new ConnectedUser
         {
             ConnectionId = Context.ConnectionId,
-            UserId = currentUser.UserId,
-            TenantId = currentUser.TenantId,
-            DisplayName = currentUser.FullName,
+            UserId = long.TryParse(Context.UserIdentifier, out var userId) ? userId : 0,
+            TenantId = long.TryParse(user?.FindFirstValue(JwtTokenService.TenantIdClaim), out var tenantId) ? tenantId : 0,
+            DisplayName = user?.FindFirstValue(ClaimTypes.Name),
             ConnectedAt = DateTime.UtcNow
         };
         return base.OnConnectedAsync();

@@ -25,7 +25,7 @@ public class TenantConfigurationService(ApplicationDbContext db, ICurrentUserSer
 
     private Task<Tenant> Find(long id) => db.Tenants.FirstOrDefaultAsync(t => t.Id == id);
 
-    private async Task<Response<GetTenantConfigurationResponseDto>> Update(long tenantId, object request, string message)
+    private async Task<Response<GetTenantConfigurationResponseDto>> Update<T>(long tenantId, T request, string message)
     {
         var tenant = await Find(tenantId);
         if (tenant == null) return Response<GetTenantConfigurationResponseDto>.Failure(NotFound);
