@@ -8,6 +8,8 @@ using PribeVik.Infrastructure.Identity;
 using PribeVik.Infrastructure.Persistence;
 using PribeVik.NotificationHub;
 using PribeVik.WebAPI.Extensions;
+using PribeVik.WebAPI.Options;
+using PribeVik.WebAPI.Services;
 using Swashbuckle.AspNetCore.SwaggerGen;
 
 var builder = WebApplication.CreateBuilder(args);
@@ -22,6 +24,8 @@ services.AddHttpContextAccessor();
 services.AddHttpClient();
 services.AddDbContext<ApplicationDbContext>(o => o.UseSqlite(configuration.GetConnectionString("DefaultConnection")));
 services.AddScoped<JwtTokenService>();
+services.Configure<NSwagOptions>(configuration.GetSection("NSwag"));
+services.AddScoped<INSwagClientGenerationService, NSwagClientGenerationService>();
 
 // Every class that implements an interface of an Application ".Interfaces" namespace serves it.
 foreach (var type in typeof(Program).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract))
@@ -53,7 +57,11 @@ services.AddAuthorization();
 var app = builder.Build();
 
 using (var scope = app.Services.CreateScope())
+{
     await DbSeeder.SeedAsync(scope.ServiceProvider);
+    if (configuration.GetValue<bool>("NSwag:GenerateOnStartup"))
+        await scope.ServiceProvider.GetRequiredService<INSwagClientGenerationService>().GenerateClientsAsync();
+}
 
 app.UseSwagger();
 app.UseSwaggerUI(o =>
