@@ -40,7 +40,7 @@ public class ExternalAuthService(ApplicationDbContext db, IHttpClientFactory htt
         if (!tenant.IsActive) return Response<AuthenticationResponseDto>.Failure("Tenant is inactive");
 
         var user = await db.UserExternalLogins.Where(l => l.Provider == provider && l.ProviderId == providerId && l.User.TenantId == tenant.Id).Select(l => l.User).FirstOrDefaultAsync()
-            ?? await db.Users.FirstOrDefaultAsync(u => u.TenantId == tenant.Id && u.Email == email);
+            ?? await db.Users.FirstOrDefaultAsync(u => u.TenantId == tenant.Id && u.Email.ToLower() == (email ?? "").ToLower());
         if (user == null) return Response<AuthenticationResponseDto>.Failure("No user found for this account");
         if (!user.IsActive) return Response<AuthenticationResponseDto>.Failure("User is inactive");
         if (!await db.UserExternalLogins.AnyAsync(l => l.UserId == user.Id && l.Provider == provider))
@@ -48,7 +48,7 @@ public class ExternalAuthService(ApplicationDbContext db, IHttpClientFactory htt
         user.LastLoginAt = DateTime.UtcNow;
         await db.SaveChangesAsync();
 
-        var roles = await db.UserRoles.Where(ur => ur.UserId == user.Id && ur.TenantId == tenant.Id).Select(ur => ur.Role.Name).ToListAsync();
+        var roles = await db.UserRoles.IgnoreQueryFilters().Where(ur => ur.UserId == user.Id && ur.TenantId == tenant.Id && !ur.IsDeleted).Select(ur => ur.Role.Name).ToListAsync();
         var (token, expiresAt) = jwt.CreateToken(user, tenant.Id, roles);
         return Response<AuthenticationResponseDto>.Success(new AuthenticationResponseDto
         {
