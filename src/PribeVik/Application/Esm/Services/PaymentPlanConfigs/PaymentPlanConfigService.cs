@@ -1,0 +1,23 @@
+using PribeVik.Application.Common.Services;
+using PribeVik.Application.Esm.Interfaces;
+using PribeVik.Application.Esm.Services.PaymentPlanConfigs.Dtos;
+using PribeVik.Common.Models.Responses;
+using PribeVik.Domain.Esm;
+using PribeVik.Infrastructure.Persistence;
+
+namespace PribeVik.Application.Esm.Services.PaymentPlanConfigs;
+
+public class PaymentPlanConfigService(ApplicationDbContext db) : CrudService<PaymentPlanConfig>(db, "Payment plan config"), IPaymentPlanConfigService
+{
+    private static Task<string> Validate(PaymentPlanConfig p) => Task.FromResult(
+        p.DownPaymentPercentage is < 0 or > 100 ? "Down payment percentage must be between 0 and 100"
+        : p.NumberOfInstallments < 0 ? "Number of installments cannot be negative"
+        : p.InstallmentIntervalMonths < 1 ? "Installment interval must be at least 1 month" : null);
+
+    public Task<Response<CreatePaymentPlanConfigResDto>> CreatePaymentPlanConfigAsync(CreatePaymentPlanConfigReqDto request) => CreateAsync<CreatePaymentPlanConfigResDto>(request, Validate);
+    public Task<Response<GetPaymentPlanConfigResDto>> GetPaymentPlanConfigByIdAsync(long id) => GetByIdAsync<GetPaymentPlanConfigResDto>(id);
+    public Task<Response<ResponseListDto<GetPaymentPlanConfigListResDto>>> GetPaymentPlanConfigsAsync(GetPaymentPlanConfigListReqDto request) =>
+        GetListAsync<GetPaymentPlanConfigListResDto>(Set.Where(p => string.IsNullOrEmpty(request.Keyword) || p.Name.Contains(request.Keyword)), request);
+    public Task<Response<bool>> UpdatePaymentPlanConfigAsync(long id, UpdatePaymentPlanConfigReqDto request) => UpdateAsync(id, request, Validate);
+    public Task<Response<bool>> DeletePaymentPlanConfigAsync(long id) => DeleteAsync(id);
+}

@@ -1,0 +1,20 @@
+using PribeVik.Application.Common.Services;
+using PribeVik.Application.Esm.Interfaces;
+using PribeVik.Application.Esm.Services.PlotSizes.Dtos;
+using PribeVik.Common.Models.Responses;
+using PribeVik.Domain.Esm;
+using PribeVik.Infrastructure.Persistence;
+
+namespace PribeVik.Application.Esm.Services.PlotSizes;
+
+public class PlotSizeService(ApplicationDbContext db) : CrudService<PlotSize>(db, "Plot size"), IPlotSizeService
+{
+    private IQueryable<PlotSize> Filter(GetPlotSizeListReqDto r) => Set.Where(p => string.IsNullOrEmpty(r.Keyword) || p.Name.Contains(r.Keyword));
+
+    public Task<Response<CreatePlotSizeResDto>> CreatePlotSizeAsync(CreatePlotSizeReqDto request) => CreateAsync<CreatePlotSizeResDto>(request);
+    public Task<Response<GetPlotSizeResDto>> GetPlotSizeByIdAsync(long id) => GetByIdAsync<GetPlotSizeResDto>(id);
+    public Task<Response<ResponseListDto<GetPlotSizeListResDto>>> GetPlotSizesAsync(GetPlotSizeListReqDto request) => GetListAsync<GetPlotSizeListResDto>(Filter(request), request);
+    public Task<Response<byte[]>> DownloadPlotSizeReportAsync(PlotSizeReportRequestDto request) => ReportAsync<GetPlotSizeListResDto>(Filter(request), request.Format);
+    public Task<Response<bool>> UpdatePlotSizeAsync(long id, UpdatePlotSizeReqDto request) => UpdateAsync(id, request);
+    public Task<Response<bool>> DeletePlotSizeAsync(long id) => DeleteAsync(id);
+}
