@@ -14,97 +14,97 @@ namespace PribeVik.Application.Esm.Interfaces;
 
 public interface ILandService
 {
-    Task<Response<CreateLandResDto>> CreateLandAsync(CreateLandReqDto request);
+    Task<Response<CreateLandResDto>> CreateLandAsync(CreateLandReqDto r);
     Task<Response<GetLandResponseDto>> GetLandByIdAsync(long id);
-    Task<Response<ResponseListDto<GetLandListResponseDto>>> GetLandsAsync(GetLandListRequestDto request);
-    Task<Response<bool>> UpdateLandAsync(long id, UpdateLandReqDto request);
+    Task<Response<ResponseListDto<GetLandListResponseDto>>> GetLandsAsync(GetLandListRequestDto r);
+    Task<Response<bool>> UpdateLandAsync(long id, UpdateLandReqDto r);
     Task<Response<bool>> DeleteLandAsync(long id);
 }
 
 public interface IBlockService
 {
-    Task<Response<CreateBlockResDto>> CreateBlockAsync(CreateBlockReqDto request);
+    Task<Response<CreateBlockResDto>> CreateBlockAsync(CreateBlockReqDto r);
     Task<Response<GetBlockResDto>> GetBlockByIdAsync(long id);
-    Task<Response<ResponseListDto<GetBlockListResDto>>> GetBlocksAsync(GetBlockListReqDto request);
-    Task<Response<byte[]>> DownloadBlockReportAsync(BlockReportRequestDto request);
-    Task<Response<bool>> UpdateBlockAsync(long id, UpdateBlockReqDto request);
+    Task<Response<ResponseListDto<GetBlockListResDto>>> GetBlocksAsync(GetBlockListReqDto r);
+    Task<Response<byte[]>> DownloadBlockReportAsync(BlockReportRequestDto r);
+    Task<Response<bool>> UpdateBlockAsync(long id, UpdateBlockReqDto r);
     Task<Response<bool>> DeleteBlockAsync(long id);
 }
 
 public interface IBlockStreetService
 {
-    Task<Response<CreateBlockStreetResDto>> CreateBlockStreetAsync(CreateBlockStreetReqDto request);
+    Task<Response<CreateBlockStreetResDto>> CreateBlockStreetAsync(CreateBlockStreetReqDto r);
     Task<Response<GetBlockStreetResDto>> GetBlockStreetByIdAsync(long id);
-    Task<Response<ResponseListDto<GetBlockStreetListResDto>>> GetBlockStreetsAsync(GetBlockStreetListReqDto request);
-    Task<Response<byte[]>> DownloadBlockStreetReportAsync(BlockStreetReportRequestDto request);
-    Task<Response<bool>> UpdateBlockStreetAsync(long id, UpdateBlockStreetReqDto request);
+    Task<Response<ResponseListDto<GetBlockStreetListResDto>>> GetBlockStreetsAsync(GetBlockStreetListReqDto r);
+    Task<Response<byte[]>> DownloadBlockStreetReportAsync(BlockStreetReportRequestDto r);
+    Task<Response<bool>> UpdateBlockStreetAsync(long id, UpdateBlockStreetReqDto r);
     Task<Response<bool>> DeleteBlockStreetAsync(long id);
 }
 
 public interface IMapService
 {
-    Task<Response<CreateMapResDto>> CreateMapAsync(CreateMapReqDto request);
+    Task<Response<CreateMapResDto>> CreateMapAsync(CreateMapReqDto r);
     Task<Response<GetMapResDto>> GetMapByIdAsync(long id);
-    Task<Response<ResponseListDto<GetMapListResDto>>> GetMapsAsync(GetMapListReqDto request);
-    Task<Response<byte[]>> DownloadMapReportAsync(MapReportRequestDto request);
-    Task<Response<bool>> UpdateMapAsync(long id, UpdateMapReqDto request);
+    Task<Response<ResponseListDto<GetMapListResDto>>> GetMapsAsync(GetMapListReqDto r);
+    Task<Response<byte[]>> DownloadMapReportAsync(MapReportRequestDto r);
+    Task<Response<bool>> UpdateMapAsync(long id, UpdateMapReqDto r);
     Task<Response<bool>> DeleteMapAsync(long id);
 }
 
 public interface IMapVersionService
 {
-    Task<Response<CreateMapVersionResDto>> CreateMapVersionAsync(CreateMapVersionReqDto request);
+    Task<Response<CreateMapVersionResDto>> CreateMapVersionAsync(CreateMapVersionReqDto r);
     Task<Response<GetMapVersionResDto>> GetMapVersionByIdAsync(long id);
-    Task<Response<ResponseListDto<GetMapVersionListResDto>>> GetMapVersionsAsync(GetMapVersionListReqDto request);
-    Task<Response<bool>> UpdateMapVersionAsync(long id, UpdateMapVersionReqDto request);
+    Task<Response<ResponseListDto<GetMapVersionListResDto>>> GetMapVersionsAsync(GetMapVersionListReqDto r);
+    Task<Response<bool>> UpdateMapVersionAsync(long id, UpdateMapVersionReqDto r);
     Task<Response<bool>> DeleteMapVersionAsync(long id);
 }
 
 public interface IPlotSizeService
 {
-    Task<Response<CreatePlotSizeResDto>> CreatePlotSizeAsync(CreatePlotSizeReqDto request);
+    Task<Response<CreatePlotSizeResDto>> CreatePlotSizeAsync(CreatePlotSizeReqDto r);
     Task<Response<GetPlotSizeResDto>> GetPlotSizeByIdAsync(long id);
-    Task<Response<ResponseListDto<GetPlotSizeListResDto>>> GetPlotSizesAsync(GetPlotSizeListReqDto request);
-    Task<Response<byte[]>> DownloadPlotSizeReportAsync(PlotSizeReportRequestDto request);
-    Task<Response<bool>> UpdatePlotSizeAsync(long id, UpdatePlotSizeReqDto request);
+    Task<Response<ResponseListDto<GetPlotSizeListResDto>>> GetPlotSizesAsync(GetPlotSizeListReqDto r);
+    Task<Response<byte[]>> DownloadPlotSizeReportAsync(PlotSizeReportRequestDto r);
+    Task<Response<bool>> UpdatePlotSizeAsync(long id, UpdatePlotSizeReqDto r);
     Task<Response<bool>> DeletePlotSizeAsync(long id);
 }
 
 public interface IPremiumRuleService
 {
-    Task<Response<CreatePremiumRuleResDto>> CreatePremiumRuleAsync(CreatePremiumRuleReqDto request);
+    Task<Response<CreatePremiumRuleResDto>> CreatePremiumRuleAsync(CreatePremiumRuleReqDto r);
     Task<Response<GetPremiumRuleResDto>> GetPremiumRuleByIdAsync(long id);
-    Task<Response<ResponseListDto<GetPremiumRuleListResDto>>> GetPremiumRulesAsync(GetPremiumRuleListReqDto request);
-    Task<Response<byte[]>> DownloadPremiumRuleReportAsync(PremiumRuleReportRequestDto request);
-    Task<Response<bool>> UpdatePremiumRuleAsync(long id, UpdatePremiumRuleReqDto request);
+    Task<Response<ResponseListDto<GetPremiumRuleListResDto>>> GetPremiumRulesAsync(GetPremiumRuleListReqDto r);
+    Task<Response<byte[]>> DownloadPremiumRuleReportAsync(PremiumRuleReportRequestDto r);
+    Task<Response<bool>> UpdatePremiumRuleAsync(long id, UpdatePremiumRuleReqDto r);
     Task<Response<bool>> DeletePremiumRuleAsync(long id);
 }
 
 public interface IBasePriceRuleService
 {
-    Task<Response<CreateBasePriceRuleResDto>> CreateBasePriceRuleAsync(CreateBasePriceRuleReqDto request);
+    Task<Response<CreateBasePriceRuleResDto>> CreateBasePriceRuleAsync(CreateBasePriceRuleReqDto r);
     Task<Response<GetBasePriceRuleResDto>> GetBasePriceRuleByIdAsync(long id);
-    Task<Response<ResponseListDto<GetBasePriceRuleListResDto>>> GetBasePriceRulesAsync(GetBasePriceRuleListReqDto request);
-    Task<Response<byte[]>> DownloadBasePriceRuleReportAsync(BasePriceRuleReportRequestDto request);
-    Task<Response<bool>> UpdateBasePriceRuleAsync(long id, UpdateBasePriceRuleReqDto request);
+    Task<Response<ResponseListDto<GetBasePriceRuleListResDto>>> GetBasePriceRulesAsync(GetBasePriceRuleListReqDto r);
+    Task<Response<byte[]>> DownloadBasePriceRuleReportAsync(BasePriceRuleReportRequestDto r);
+    Task<Response<bool>> UpdateBasePriceRuleAsync(long id, UpdateBasePriceRuleReqDto r);
     Task<Response<bool>> DeleteBasePriceRuleAsync(long id);
 }
 
 public interface IPaymentPlanConfigService
 {
-    Task<Response<CreatePaymentPlanConfigResDto>> CreatePaymentPlanConfigAsync(CreatePaymentPlanConfigReqDto request);
+    Task<Response<CreatePaymentPlanConfigResDto>> CreatePaymentPlanConfigAsync(CreatePaymentPlanConfigReqDto r);
     Task<Response<GetPaymentPlanConfigResDto>> GetPaymentPlanConfigByIdAsync(long id);
-    Task<Response<ResponseListDto<GetPaymentPlanConfigListResDto>>> GetPaymentPlanConfigsAsync(GetPaymentPlanConfigListReqDto request);
-    Task<Response<bool>> UpdatePaymentPlanConfigAsync(long id, UpdatePaymentPlanConfigReqDto request);
+    Task<Response<ResponseListDto<GetPaymentPlanConfigListResDto>>> GetPaymentPlanConfigsAsync(GetPaymentPlanConfigListReqDto r);
+    Task<Response<bool>> UpdatePaymentPlanConfigAsync(long id, UpdatePaymentPlanConfigReqDto r);
     Task<Response<bool>> DeletePaymentPlanConfigAsync(long id);
 }
 
 public interface IDealerService
 {
-    Task<Response<CreateDealerResDto>> CreateDealerAsync(CreateDealerReqDto request);
+    Task<Response<CreateDealerResDto>> CreateDealerAsync(CreateDealerReqDto r);
     Task<Response<GetDealerResDto>> GetDealerByIdAsync(long id);
-    Task<Response<ResponseListDto<GetDealerListResDto>>> GetDealersAsync(GetDealerListReqDto request);
-    Task<Response<byte[]>> DownloadDealerReportAsync(DealerReportRequestDto request);
-    Task<Response<bool>> UpdateDealerAsync(long id, UpdateDealerReqDto request);
+    Task<Response<ResponseListDto<GetDealerListResDto>>> GetDealersAsync(GetDealerListReqDto r);
+    Task<Response<byte[]>> DownloadDealerReportAsync(DealerReportRequestDto r);
+    Task<Response<bool>> UpdateDealerAsync(long id, UpdateDealerReqDto r);
     Task<Response<bool>> DeleteDealerAsync(long id);
 }

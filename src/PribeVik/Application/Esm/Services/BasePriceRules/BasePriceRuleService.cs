@@ -11,10 +11,10 @@ public class BasePriceRuleService(ApplicationDbContext db) : CrudService<BasePri
 {
     private IQueryable<BasePriceRule> Filter(GetBasePriceRuleListReqDto r) => Set.Where(p => string.IsNullOrEmpty(r.Keyword) || p.PlotSize.Name.Contains(r.Keyword));
 
-    public Task<Response<CreateBasePriceRuleResDto>> CreateBasePriceRuleAsync(CreateBasePriceRuleReqDto request) => CreateAsync<CreateBasePriceRuleResDto>(request);
+    public Task<Response<CreateBasePriceRuleResDto>> CreateBasePriceRuleAsync(CreateBasePriceRuleReqDto r) => CreateAsync<CreateBasePriceRuleResDto>(r);
     public Task<Response<GetBasePriceRuleResDto>> GetBasePriceRuleByIdAsync(long id) => GetByIdAsync<GetBasePriceRuleResDto>(id);
-    public Task<Response<ResponseListDto<GetBasePriceRuleListResDto>>> GetBasePriceRulesAsync(GetBasePriceRuleListReqDto request) => GetListAsync<GetBasePriceRuleListResDto>(Filter(request), request);
-    public Task<Response<byte[]>> DownloadBasePriceRuleReportAsync(BasePriceRuleReportRequestDto request) => ReportAsync<GetBasePriceRuleListResDto>(Filter(request), request.Format);
-    public Task<Response<bool>> UpdateBasePriceRuleAsync(long id, UpdateBasePriceRuleReqDto request) => UpdateAsync(id, request);
+    public Task<Response<ResponseListDto<GetBasePriceRuleListResDto>>> GetBasePriceRulesAsync(GetBasePriceRuleListReqDto r) => GetListAsync<GetBasePriceRuleListResDto>(Filter(r), r);
+    public Task<Response<byte[]>> DownloadBasePriceRuleReportAsync(BasePriceRuleReportRequestDto r) => ReportAsync<GetBasePriceRuleListResDto>(Filter(r), r.Format);
+    public Task<Response<bool>> UpdateBasePriceRuleAsync(long id, UpdateBasePriceRuleReqDto r) => UpdateAsync(id, r);
     public Task<Response<bool>> DeleteBasePriceRuleAsync(long id) => DeleteAsync(id);
 }

@@ -15,10 +15,10 @@ public class BlockService(ApplicationDbContext db) : CrudService<Block>(db, "Blo
     private IQueryable<Block> Filter(GetBlockListReqDto r) => Set.Where(b => (r.LandId == null || b.LandId == r.LandId)
         && (string.IsNullOrEmpty(r.Keyword) || b.Name.Contains(r.Keyword) || b.Code.Contains(r.Keyword)));
 
-    public Task<Response<CreateBlockResDto>> CreateBlockAsync(CreateBlockReqDto request) => CreateAsync<CreateBlockResDto>(request, Validate);
+    public Task<Response<CreateBlockResDto>> CreateBlockAsync(CreateBlockReqDto r) => CreateAsync<CreateBlockResDto>(r, Validate);
     public Task<Response<GetBlockResDto>> GetBlockByIdAsync(long id) => GetByIdAsync<GetBlockResDto>(id);
-    public Task<Response<ResponseListDto<GetBlockListResDto>>> GetBlocksAsync(GetBlockListReqDto request) => GetListAsync<GetBlockListResDto>(Filter(request), request);
-    public Task<Response<byte[]>> DownloadBlockReportAsync(BlockReportRequestDto request) => ReportAsync<GetBlockListResDto>(Filter(request), request.Format);
-    public Task<Response<bool>> UpdateBlockAsync(long id, UpdateBlockReqDto request) => UpdateAsync(id, request, Validate);
+    public Task<Response<ResponseListDto<GetBlockListResDto>>> GetBlocksAsync(GetBlockListReqDto r) => GetListAsync<GetBlockListResDto>(Filter(r), r);
+    public Task<Response<byte[]>> DownloadBlockReportAsync(BlockReportRequestDto r) => ReportAsync<GetBlockListResDto>(Filter(r), r.Format);
+    public Task<Response<bool>> UpdateBlockAsync(long id, UpdateBlockReqDto r) => UpdateAsync(id, r, Validate);
     public Task<Response<bool>> DeleteBlockAsync(long id) => DeleteAsync(id);
 }

@@ -20,10 +20,10 @@ public class DealerService(ApplicationDbContext db, IFileStorageService files) :
     private IQueryable<Dealer> Filter(GetDealerListReqDto r) => Set.Where(d => string.IsNullOrEmpty(r.Keyword)
         || d.Name.Contains(r.Keyword) || d.CompanyName.Contains(r.Keyword) || d.CNIC.Contains(r.Keyword) || d.Phone.Contains(r.Keyword));
 
-    public Task<Response<CreateDealerResDto>> CreateDealerAsync(CreateDealerReqDto request) => CreateAsync<CreateDealerResDto>(request, d => SaveLogo(d, request.Logo));
+    public Task<Response<CreateDealerResDto>> CreateDealerAsync(CreateDealerReqDto r) => CreateAsync<CreateDealerResDto>(r, d => SaveLogo(d, r.Logo));
     public Task<Response<GetDealerResDto>> GetDealerByIdAsync(long id) => GetByIdAsync<GetDealerResDto>(id);
-    public Task<Response<ResponseListDto<GetDealerListResDto>>> GetDealersAsync(GetDealerListReqDto request) => GetListAsync<GetDealerListResDto>(Filter(request), request);
-    public Task<Response<byte[]>> DownloadDealerReportAsync(DealerReportRequestDto request) => ReportAsync<GetDealerListResDto>(Filter(request), request.Format);
-    public Task<Response<bool>> UpdateDealerAsync(long id, UpdateDealerReqDto request) => UpdateAsync(id, request, d => SaveLogo(d, request.Logo));
+    public Task<Response<ResponseListDto<GetDealerListResDto>>> GetDealersAsync(GetDealerListReqDto r) => GetListAsync<GetDealerListResDto>(Filter(r), r);
+    public Task<Response<byte[]>> DownloadDealerReportAsync(DealerReportRequestDto r) => ReportAsync<GetDealerListResDto>(Filter(r), r.Format);
+    public Task<Response<bool>> UpdateDealerAsync(long id, UpdateDealerReqDto r) => UpdateAsync(id, r, d => SaveLogo(d, r.Logo));
     public Task<Response<bool>> DeleteDealerAsync(long id) => DeleteAsync(id);
 }

@@ -13,10 +13,7 @@ public class CreateLandReqDto
 
 public class UpdateLandReqDto : CreateLandReqDto;
 
-public class CreateLandResDto
-{
-    public long Id { get; set; }
-}
+public class CreateLandResDto { public long Id { get; set; } }
 
 public class GetLandListResponseDto
 {

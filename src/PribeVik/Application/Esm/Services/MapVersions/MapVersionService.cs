@@ -11,9 +11,9 @@ namespace PribeVik.Application.Esm.Services.MapVersions;
 
 public class MapVersionService(ApplicationDbContext db) : CrudService<MapVersion>(db, "Map version"), IMapVersionService
 {
-    public async Task<Response<CreateMapVersionResDto>> CreateMapVersionAsync(CreateMapVersionReqDto request)
+    public async Task<Response<CreateMapVersionResDto>> CreateMapVersionAsync(CreateMapVersionReqDto r)
     {
-        var version = request.Adapt<MapVersion>();
+        var version = r.Adapt<MapVersion>();
         var others = await Set.Where(v => v.MapId == version.MapId).ToListAsync();
         others.ForEach(v => v.IsCurrent = false);
         version.VersionNo = others.Select(v => v.VersionNo).DefaultIfEmpty().Max() + 1;
@@ -22,8 +22,8 @@ public class MapVersionService(ApplicationDbContext db) : CrudService<MapVersion
     }
 
     public Task<Response<GetMapVersionResDto>> GetMapVersionByIdAsync(long id) => GetByIdAsync<GetMapVersionResDto>(id);
-    public Task<Response<ResponseListDto<GetMapVersionListResDto>>> GetMapVersionsAsync(GetMapVersionListReqDto request) =>
-        GetListAsync<GetMapVersionListResDto>(Set.Where(v => request.MapId == null || v.MapId == request.MapId), request);
-    public Task<Response<bool>> UpdateMapVersionAsync(long id, UpdateMapVersionReqDto request) => UpdateAsync(id, request);
+    public Task<Response<ResponseListDto<GetMapVersionListResDto>>> GetMapVersionsAsync(GetMapVersionListReqDto r) =>
+        GetListAsync<GetMapVersionListResDto>(Set.Where(v => r.MapId == null || v.MapId == r.MapId), r);
+    public Task<Response<bool>> UpdateMapVersionAsync(long id, UpdateMapVersionReqDto r) => UpdateAsync(id, r);
     public Task<Response<bool>> DeleteMapVersionAsync(long id) => DeleteAsync(id);
 }

@@ -11,10 +11,10 @@ public class MapService(ApplicationDbContext db) : CrudService<Map>(db, "Map"), 
 {
     private IQueryable<Map> Filter(GetMapListReqDto r) => Set.Where(m => string.IsNullOrEmpty(r.Keyword) || m.Name.Contains(r.Keyword));
 
-    public Task<Response<CreateMapResDto>> CreateMapAsync(CreateMapReqDto request) => CreateAsync<CreateMapResDto>(request);
+    public Task<Response<CreateMapResDto>> CreateMapAsync(CreateMapReqDto r) => CreateAsync<CreateMapResDto>(r);
     public Task<Response<GetMapResDto>> GetMapByIdAsync(long id) => GetByIdAsync<GetMapResDto>(id);
-    public Task<Response<ResponseListDto<GetMapListResDto>>> GetMapsAsync(GetMapListReqDto request) => GetListAsync<GetMapListResDto>(Filter(request), request);
-    public Task<Response<byte[]>> DownloadMapReportAsync(MapReportRequestDto request) => ReportAsync<GetMapListResDto>(Filter(request), request.Format);
-    public Task<Response<bool>> UpdateMapAsync(long id, UpdateMapReqDto request) => UpdateAsync(id, request);
+    public Task<Response<ResponseListDto<GetMapListResDto>>> GetMapsAsync(GetMapListReqDto r) => GetListAsync<GetMapListResDto>(Filter(r), r);
+    public Task<Response<byte[]>> DownloadMapReportAsync(MapReportRequestDto r) => ReportAsync<GetMapListResDto>(Filter(r), r.Format);
+    public Task<Response<bool>> UpdateMapAsync(long id, UpdateMapReqDto r) => UpdateAsync(id, r);
     public Task<Response<bool>> DeleteMapAsync(long id) => DeleteAsync(id);
 }

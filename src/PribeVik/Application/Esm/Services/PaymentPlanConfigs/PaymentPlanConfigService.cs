@@ -14,10 +14,10 @@ public class PaymentPlanConfigService(ApplicationDbContext db) : CrudService<Pay
         : p.NumberOfInstallments < 0 ? "Number of installments cannot be negative"
         : p.InstallmentIntervalMonths < 1 ? "Installment interval must be at least 1 month" : null);
 
-    public Task<Response<CreatePaymentPlanConfigResDto>> CreatePaymentPlanConfigAsync(CreatePaymentPlanConfigReqDto request) => CreateAsync<CreatePaymentPlanConfigResDto>(request, Validate);
+    public Task<Response<CreatePaymentPlanConfigResDto>> CreatePaymentPlanConfigAsync(CreatePaymentPlanConfigReqDto r) => CreateAsync<CreatePaymentPlanConfigResDto>(r, Validate);
     public Task<Response<GetPaymentPlanConfigResDto>> GetPaymentPlanConfigByIdAsync(long id) => GetByIdAsync<GetPaymentPlanConfigResDto>(id);
-    public Task<Response<ResponseListDto<GetPaymentPlanConfigListResDto>>> GetPaymentPlanConfigsAsync(GetPaymentPlanConfigListReqDto request) =>
-        GetListAsync<GetPaymentPlanConfigListResDto>(Set.Where(p => string.IsNullOrEmpty(request.Keyword) || p.Name.Contains(request.Keyword)), request);
-    public Task<Response<bool>> UpdatePaymentPlanConfigAsync(long id, UpdatePaymentPlanConfigReqDto request) => UpdateAsync(id, request, Validate);
+    public Task<Response<ResponseListDto<GetPaymentPlanConfigListResDto>>> GetPaymentPlanConfigsAsync(GetPaymentPlanConfigListReqDto r) =>
+        GetListAsync<GetPaymentPlanConfigListResDto>(Set.Where(p => string.IsNullOrEmpty(r.Keyword) || p.Name.Contains(r.Keyword)), r);
+    public Task<Response<bool>> UpdatePaymentPlanConfigAsync(long id, UpdatePaymentPlanConfigReqDto r) => UpdateAsync(id, r, Validate);
     public Task<Response<bool>> DeletePaymentPlanConfigAsync(long id) => DeleteAsync(id);
 }

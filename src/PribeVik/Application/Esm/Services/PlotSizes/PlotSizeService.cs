@@ -11,10 +11,10 @@ public class PlotSizeService(ApplicationDbContext db) : CrudService<PlotSize>(db
 {
     private IQueryable<PlotSize> Filter(GetPlotSizeListReqDto r) => Set.Where(p => string.IsNullOrEmpty(r.Keyword) || p.Name.Contains(r.Keyword));
 
-    public Task<Response<CreatePlotSizeResDto>> CreatePlotSizeAsync(CreatePlotSizeReqDto request) => CreateAsync<CreatePlotSizeResDto>(request);
+    public Task<Response<CreatePlotSizeResDto>> CreatePlotSizeAsync(CreatePlotSizeReqDto r) => CreateAsync<CreatePlotSizeResDto>(r);
     public Task<Response<GetPlotSizeResDto>> GetPlotSizeByIdAsync(long id) => GetByIdAsync<GetPlotSizeResDto>(id);
-    public Task<Response<ResponseListDto<GetPlotSizeListResDto>>> GetPlotSizesAsync(GetPlotSizeListReqDto request) => GetListAsync<GetPlotSizeListResDto>(Filter(request), request);
-    public Task<Response<byte[]>> DownloadPlotSizeReportAsync(PlotSizeReportRequestDto request) => ReportAsync<GetPlotSizeListResDto>(Filter(request), request.Format);
-    public Task<Response<bool>> UpdatePlotSizeAsync(long id, UpdatePlotSizeReqDto request) => UpdateAsync(id, request);
+    public Task<Response<ResponseListDto<GetPlotSizeListResDto>>> GetPlotSizesAsync(GetPlotSizeListReqDto r) => GetListAsync<GetPlotSizeListResDto>(Filter(r), r);
+    public Task<Response<byte[]>> DownloadPlotSizeReportAsync(PlotSizeReportRequestDto r) => ReportAsync<GetPlotSizeListResDto>(Filter(r), r.Format);
+    public Task<Response<bool>> UpdatePlotSizeAsync(long id, UpdatePlotSizeReqDto r) => UpdateAsync(id, r);
     public Task<Response<bool>> DeletePlotSizeAsync(long id) => DeleteAsync(id);
 }

@@ -11,10 +11,10 @@ public class PremiumRuleService(ApplicationDbContext db) : CrudService<PremiumRu
 {
     private IQueryable<PremiumRule> Filter(GetPremiumRuleListReqDto r) => Set.Where(p => string.IsNullOrEmpty(r.Keyword) || p.Name.Contains(r.Keyword));
 
-    public Task<Response<CreatePremiumRuleResDto>> CreatePremiumRuleAsync(CreatePremiumRuleReqDto request) => CreateAsync<CreatePremiumRuleResDto>(request);
+    public Task<Response<CreatePremiumRuleResDto>> CreatePremiumRuleAsync(CreatePremiumRuleReqDto r) => CreateAsync<CreatePremiumRuleResDto>(r);
     public Task<Response<GetPremiumRuleResDto>> GetPremiumRuleByIdAsync(long id) => GetByIdAsync<GetPremiumRuleResDto>(id);
-    public Task<Response<ResponseListDto<GetPremiumRuleListResDto>>> GetPremiumRulesAsync(GetPremiumRuleListReqDto request) => GetListAsync<GetPremiumRuleListResDto>(Filter(request), request);
-    public Task<Response<byte[]>> DownloadPremiumRuleReportAsync(PremiumRuleReportRequestDto request) => ReportAsync<GetPremiumRuleListResDto>(Filter(request), request.Format);
-    public Task<Response<bool>> UpdatePremiumRuleAsync(long id, UpdatePremiumRuleReqDto request) => UpdateAsync(id, request);
+    public Task<Response<ResponseListDto<GetPremiumRuleListResDto>>> GetPremiumRulesAsync(GetPremiumRuleListReqDto r) => GetListAsync<GetPremiumRuleListResDto>(Filter(r), r);
+    public Task<Response<byte[]>> DownloadPremiumRuleReportAsync(PremiumRuleReportRequestDto r) => ReportAsync<GetPremiumRuleListResDto>(Filter(r), r.Format);
+    public Task<Response<bool>> UpdatePremiumRuleAsync(long id, UpdatePremiumRuleReqDto r) => UpdateAsync(id, r);
     public Task<Response<bool>> DeletePremiumRuleAsync(long id) => DeleteAsync(id);
 }

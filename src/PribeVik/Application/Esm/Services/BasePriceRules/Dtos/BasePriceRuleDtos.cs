@@ -14,10 +14,7 @@ public class CreateBasePriceRuleReqDto
 
 public class UpdateBasePriceRuleReqDto : CreateBasePriceRuleReqDto;
 
-public class CreateBasePriceRuleResDto
-{
-    public long Id { get; set; }
-}
+public class CreateBasePriceRuleResDto { public long Id { get; set; } }
 
 public class GetBasePriceRuleListResDto
 {
@@ -35,7 +32,4 @@ public class GetBasePriceRuleResDto : GetBasePriceRuleListResDto;
 
 public class GetBasePriceRuleListReqDto : PagedRequestDto;
 
-public class BasePriceRuleReportRequestDto : GetBasePriceRuleListReqDto
-{
-    public string Format { get; set; }
-}
+public class BasePriceRuleReportRequestDto : GetBasePriceRuleListReqDto { public string Format { get; set; } }

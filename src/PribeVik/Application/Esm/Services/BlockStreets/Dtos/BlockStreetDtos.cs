@@ -11,10 +11,7 @@ public class CreateBlockStreetReqDto
 
 public class UpdateBlockStreetReqDto : CreateBlockStreetReqDto;
 
-public class CreateBlockStreetResDto
-{
-    public long Id { get; set; }
-}
+public class CreateBlockStreetResDto { public long Id { get; set; } }
 
 public class GetBlockStreetListResDto
 {
@@ -28,12 +25,6 @@ public class GetBlockStreetListResDto
 
 public class GetBlockStreetResDto : GetBlockStreetListResDto;
 
-public class GetBlockStreetListReqDto : PagedRequestDto
-{
-    public long? BlockId { get; set; }
-}
+public class GetBlockStreetListReqDto : PagedRequestDto { public long? BlockId { get; set; } }
 
-public class BlockStreetReportRequestDto : GetBlockStreetListReqDto
-{
-    public string Format { get; set; }
-}
+public class BlockStreetReportRequestDto : GetBlockStreetListReqDto { public string Format { get; set; } }

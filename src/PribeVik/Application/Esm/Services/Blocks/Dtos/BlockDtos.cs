@@ -12,10 +12,7 @@ public class CreateBlockReqDto
 
 public class UpdateBlockReqDto : CreateBlockReqDto;
 
-public class CreateBlockResDto
-{
-    public long Id { get; set; }
-}
+public class CreateBlockResDto { public long Id { get; set; } }
 
 public class GetBlockListResDto
 {
@@ -30,12 +27,6 @@ public class GetBlockListResDto
 
 public class GetBlockResDto : GetBlockListResDto;
 
-public class GetBlockListReqDto : PagedRequestDto
-{
-    public long? LandId { get; set; }
-}
+public class GetBlockListReqDto : PagedRequestDto { public long? LandId { get; set; } }
 
-public class BlockReportRequestDto : GetBlockListReqDto
-{
-    public string Format { get; set; }
-}
+public class BlockReportRequestDto : GetBlockListReqDto { public string Format { get; set; } }

@@ -18,10 +18,7 @@ public class CreateDealerReqDto
 
 public class UpdateDealerReqDto : CreateDealerReqDto;
 
-public class CreateDealerResDto
-{
-    public long Id { get; set; }
-}
+public class CreateDealerResDto { public long Id { get; set; } }
 
 public class GetDealerListResDto
 {
@@ -42,7 +39,4 @@ public class GetDealerResDto : GetDealerListResDto;
 
 public class GetDealerListReqDto : PagedRequestDto;
 
-public class DealerReportRequestDto : GetDealerListReqDto
-{
-    public string Format { get; set; }
-}
+public class DealerReportRequestDto : GetDealerListReqDto { public string Format { get; set; } }

@@ -31,7 +31,4 @@ public class GetMapVersionListResDto
 
 public class GetMapVersionResDto : GetMapVersionListResDto;
 
-public class GetMapVersionListReqDto : PagedRequestDto
-{
-    public long? MapId { get; set; }
-}
+public class GetMapVersionListReqDto : PagedRequestDto { public long? MapId { get; set; } }

@@ -12,10 +12,7 @@ public class CreateMapReqDto
 
 public class UpdateMapReqDto : CreateMapReqDto;
 
-public class CreateMapResDto
-{
-    public long Id { get; set; }
-}
+public class CreateMapResDto { public long Id { get; set; } }
 
 public class GetMapListResDto
 {
@@ -27,14 +24,8 @@ public class GetMapListResDto
     public DateTime CreatedAt { get; set; }
 }
 
-public class GetMapResDto : GetMapListResDto
-{
-    public List<GetMapVersionListResDto> Versions { get; set; }
-}
+public class GetMapResDto : GetMapListResDto { public List<GetMapVersionListResDto> Versions { get; set; } }
 
 public class GetMapListReqDto : PagedRequestDto;
 
-public class MapReportRequestDto : GetMapListReqDto
-{
-    public string Format { get; set; }
-}
+public class MapReportRequestDto : GetMapListReqDto { public string Format { get; set; } }

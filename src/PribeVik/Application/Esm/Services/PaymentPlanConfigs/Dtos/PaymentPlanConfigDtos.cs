@@ -13,10 +13,7 @@ public class CreatePaymentPlanConfigReqDto
 
 public class UpdatePaymentPlanConfigReqDto : CreatePaymentPlanConfigReqDto;
 
-public class CreatePaymentPlanConfigResDto
-{
-    public long Id { get; set; }
-}
+public class CreatePaymentPlanConfigResDto { public long Id { get; set; } }
 
 public class GetPaymentPlanConfigListResDto
 {

@@ -12,10 +12,7 @@ public class CreatePlotSizeReqDto
 
 public class UpdatePlotSizeReqDto : CreatePlotSizeReqDto;
 
-public class CreatePlotSizeResDto
-{
-    public long Id { get; set; }
-}
+public class CreatePlotSizeResDto { public long Id { get; set; } }
 
 public class GetPlotSizeListResDto
 {
@@ -31,7 +28,4 @@ public class GetPlotSizeResDto : GetPlotSizeListResDto;
 
 public class GetPlotSizeListReqDto : PagedRequestDto;
 
-public class PlotSizeReportRequestDto : GetPlotSizeListReqDto
-{
-    public string Format { get; set; }
-}
+public class PlotSizeReportRequestDto : GetPlotSizeListReqDto { public string Format { get; set; } }

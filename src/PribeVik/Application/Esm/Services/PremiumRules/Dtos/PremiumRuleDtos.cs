@@ -13,10 +13,7 @@ public class CreatePremiumRuleReqDto
 
 public class UpdatePremiumRuleReqDto : CreatePremiumRuleReqDto;
 
-public class CreatePremiumRuleResDto
-{
-    public long Id { get; set; }
-}
+public class CreatePremiumRuleResDto { public long Id { get; set; } }
 
 public class GetPremiumRuleListResDto
 {
@@ -32,7 +29,4 @@ public class GetPremiumRuleResDto : GetPremiumRuleListResDto;
 
 public class GetPremiumRuleListReqDto : PagedRequestDto;
 
-public class PremiumRuleReportRequestDto : GetPremiumRuleListReqDto
-{
-    public string Format { get; set; }
-}
+public class PremiumRuleReportRequestDto : GetPremiumRuleListReqDto { public string Format { get; set; } }
