@@ -7,7 +7,7 @@ using PribeVik.Infrastructure.Persistence;
 
 namespace PribeVik.Application.Esm.Services.BasePriceRules;
 
-public class BasePriceRuleService(ApplicationDbContext db) : CrudService<BasePriceRule>(db, "Base price rule"), IBasePriceRuleService
+public class BasePriceRuleService(ApplicationDbContext db) : CrudService<BasePriceRule>(db, "Base Price Rule"), IBasePriceRuleService
 {
     private IQueryable<BasePriceRule> Filter(GetBasePriceRuleListReqDto r) => Set.Where(p => string.IsNullOrEmpty(r.Keyword) || p.PlotSize.Name.Contains(r.Keyword));
 

@@ -7,7 +7,7 @@ using PribeVik.Infrastructure.Persistence;
 
 namespace PribeVik.Application.Esm.Services.BlockStreets;
 
-public class BlockStreetService(ApplicationDbContext db) : CrudService<BlockStreet>(db, "Block street"), IBlockStreetService
+public class BlockStreetService(ApplicationDbContext db) : CrudService<BlockStreet>(db, "Block Street"), IBlockStreetService
 {
     private IQueryable<BlockStreet> Filter(GetBlockStreetListReqDto r) => Set.Where(s => (r.BlockId == null || s.BlockId == r.BlockId)
         && (string.IsNullOrEmpty(r.Keyword) || s.Name.Contains(r.Keyword) || s.Code.Contains(r.Keyword)));

@@ -9,7 +9,7 @@ using PribeVik.Application.Esm.Services.MapVersions.Dtos;
 
 namespace PribeVik.Application.Esm.Services.MapVersions;
 
-public class MapVersionService(ApplicationDbContext db) : CrudService<MapVersion>(db, "Map version"), IMapVersionService
+public class MapVersionService(ApplicationDbContext db) : CrudService<MapVersion>(db, "Map Version"), IMapVersionService
 {
     public async Task<Response<CreateMapVersionResDto>> CreateMapVersionAsync(CreateMapVersionReqDto r)
     {

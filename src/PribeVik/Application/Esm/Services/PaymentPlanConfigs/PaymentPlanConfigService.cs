@@ -7,7 +7,7 @@ using PribeVik.Infrastructure.Persistence;
 
 namespace PribeVik.Application.Esm.Services.PaymentPlanConfigs;
 
-public class PaymentPlanConfigService(ApplicationDbContext db) : CrudService<PaymentPlanConfig>(db, "Payment plan config"), IPaymentPlanConfigService
+public class PaymentPlanConfigService(ApplicationDbContext db) : CrudService<PaymentPlanConfig>(db, "Payment Plan Config"), IPaymentPlanConfigService
 {
     private static Task<string> Validate(PaymentPlanConfig p) => Task.FromResult(
         p.DownPaymentPercentage is < 0 or > 100 ? "Down payment percentage must be between 0 and 100"

@@ -7,7 +7,7 @@ using PribeVik.Infrastructure.Persistence;
 
 namespace PribeVik.Application.Esm.Services.PlotSizes;
 
-public class PlotSizeService(ApplicationDbContext db) : CrudService<PlotSize>(db, "Plot size"), IPlotSizeService
+public class PlotSizeService(ApplicationDbContext db) : CrudService<PlotSize>(db, "Plot Size"), IPlotSizeService
 {
     private IQueryable<PlotSize> Filter(GetPlotSizeListReqDto r) => Set.Where(p => string.IsNullOrEmpty(r.Keyword) || p.Name.Contains(r.Keyword));
 

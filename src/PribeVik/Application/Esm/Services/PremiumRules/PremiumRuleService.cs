@@ -7,7 +7,7 @@ using PribeVik.Infrastructure.Persistence;
 
 namespace PribeVik.Application.Esm.Services.PremiumRules;
 
-public class PremiumRuleService(ApplicationDbContext db) : CrudService<PremiumRule>(db, "Premium rule"), IPremiumRuleService
+public class PremiumRuleService(ApplicationDbContext db) : CrudService<PremiumRule>(db, "Premium Rule"), IPremiumRuleService
 {
     private IQueryable<PremiumRule> Filter(GetPremiumRuleListReqDto r) => Set.Where(p => string.IsNullOrEmpty(r.Keyword) || p.Name.Contains(r.Keyword));
 
