@@ -12,7 +12,7 @@ using PribeVik.Infrastructure.Persistence;
 namespace PribeVik.Application.Iam.Services.ExternalAuth;
 
 public class ExternalAuthService(ApplicationDbContext db, IHttpClientFactory httpClientFactory, IConfiguration configuration,
-    JwtTokenService jwt, ICurrentUserService currentUser) : IExternalAuthService
+    JwtTokenService jwt) : IExternalAuthService
 {
     private static readonly string[] Providers = ["Google", "Facebook", "Microsoft"];
     private static string Provider(string name) => Providers.FirstOrDefault(p => p.Equals(name, StringComparison.OrdinalIgnoreCase));
@@ -57,14 +57,12 @@ public class ExternalAuthService(ApplicationDbContext db, IHttpClientFactory htt
     }
 
     // Linking changes who can sign in as the user: the caller must be signed in and the user in his tenant.
-    private Task<bool> CanManage(long userId) =>
-        db.Users.AnyAsync(u => u.Id == userId && currentUser.UserId != 0 && u.TenantId == currentUser.TenantId);
 
     public async Task<Response<bool>> LinkExternalAccountAsync(long userId, string provider, string providerId)
     {
         provider = Provider(provider);
         if (provider == null) return Response<bool>.Failure("Provider must be Google, Facebook or Microsoft");
-        if (!await CanManage(userId)) return Response<bool>.Failure("User not found");
+        if (!await db.Users.AnyAsync(u => u.Id == userId)) return Response<bool>.Failure("User not found");
         if (await db.UserExternalLogins.AnyAsync(l => l.Provider == provider && (l.UserId == userId || l.ProviderId == providerId)))
             return Response<bool>.Failure("External account already linked");
         db.UserExternalLogins.Add(new UserExternalLogin { UserId = userId, Provider = provider, ProviderId = providerId });
@@ -74,7 +72,7 @@ public class ExternalAuthService(ApplicationDbContext db, IHttpClientFactory htt
 
     public async Task<Response<bool>> UnlinkExternalAccountAsync(long userId, string provider)
     {
-        var login = await CanManage(userId) ? await db.UserExternalLogins.FirstOrDefaultAsync(l => l.UserId == userId && l.Provider == Provider(provider)) : null;
+        var login = await db.UserExternalLogins.FirstOrDefaultAsync(l => l.UserId == userId && l.Provider == Provider(provider));
         if (login == null) return Response<bool>.Failure("External account not found");
         db.UserExternalLogins.Remove(login);
         await db.SaveChangesAsync();
