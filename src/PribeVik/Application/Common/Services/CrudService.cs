@@ -1,4 +1,5 @@
 using Mapster;
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using PribeVik.Common.Models;
 using PribeVik.Common.Models.Responses;
@@ -23,12 +24,29 @@ public abstract class CrudService<TEntity>(ApplicationDbContext db, string entit
         var error = validate == null ? null : await validate(entity);
         if (error != null) return Response<TRes>.Failure(error);
         Set.Add(entity);
-        await Db.SaveChangesAsync();
+        error = await SaveAsync();
+        if (error != null) return Response<TRes>.Failure(error);
         return Response<TRes>.Success(entity.Adapt<TRes>(), $"{entityName} created successfully");
     }
 
     protected Task<Response<TRes>> CreateAsync<TRes>(object request, Func<TEntity, Task<string>> validate = null) =>
         CreateAsync<TRes>(request.Adapt<TEntity>(), validate);
+
+    /// <summary>
+    /// Saves the changes; a reference to a row that does not exist gives a failure message.
+    /// </summary>
+    protected async Task<string> SaveAsync()
+    {
+        try
+        {
+            await Db.SaveChangesAsync();
+            return null;
+        }
+        catch (DbUpdateException e) when (e.InnerException is SqliteException { SqliteErrorCode: 19 })
+        {
+            return $"{entityName} refers to a record that does not exist";
+        }
+    }
 
     protected async Task<Response<TDto>> GetByIdAsync<TDto>(long id)
     {
@@ -48,8 +66,8 @@ public abstract class CrudService<TEntity>(ApplicationDbContext db, string entit
         request.Adapt(entity, request.GetType(), typeof(TEntity));
         entity.Id = id;
         var error = validate == null ? null : await validate(entity);
+        error ??= await SaveAsync();
         if (error != null) return Response<bool>.Failure(error);
-        await Db.SaveChangesAsync();
         return Response<bool>.Success(true, $"{entityName} updated successfully");
     }
 
