@@ -1,7 +1,7 @@
 using System.Collections.Concurrent;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.SignalR;
-using PribeVik.Application.Iam.Interfaces;
+using PribeVik.Infrastructure.Identity;
 
 namespace PribeVik.NotificationHub;
 
@@ -15,7 +15,7 @@ public class ConnectedUser
 }
 
 [Authorize]
-public class SignalrHub(ICurrentUserService currentUser) : Hub
+public class SignalrHub : Hub
 {
     private static readonly ConcurrentDictionary<string, ConnectedUser> Connections = new();
 
@@ -23,14 +23,16 @@ public class SignalrHub(ICurrentUserService currentUser) : Hub
 
     public static ConnectedUser GetUserConnectionInfo(long userId) => Connections.Values.FirstOrDefault(c => c.UserId == userId);
 
+    // Claims come from Context.User: with long polling the hub runs outside the request that
+    // IHttpContextAccessor (and so ICurrentUserService) would see.
     public override Task OnConnectedAsync()
     {
         Connections[Context.ConnectionId] = new ConnectedUser
         {
             ConnectionId = Context.ConnectionId,
-            UserId = currentUser.UserId,
-            TenantId = currentUser.TenantId,
-            DisplayName = currentUser.FullName,
+            UserId = long.TryParse(Context.UserIdentifier, out var userId) ? userId : 0,
+            TenantId = long.TryParse(Context.User?.FindFirst(JwtTokenService.TenantIdClaim)?.Value, out var tenantId) ? tenantId : 0,
+            DisplayName = Context.User?.Identity?.Name,
             ConnectedAt = DateTime.UtcNow
         };
         return base.OnConnectedAsync();
