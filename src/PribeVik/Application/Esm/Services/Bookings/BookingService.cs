@@ -1,0 +1,57 @@
+using Mapster;
+using Microsoft.EntityFrameworkCore;
+using PribeVik.Application.Common.Services;
+using PribeVik.Application.Esm.Interfaces;
+using PribeVik.Application.Esm.Services.Bookings.Dtos;
+using PribeVik.Common.Models.Responses;
+using PribeVik.Domain.Esm;
+using PribeVik.Infrastructure.Persistence;
+
+namespace PribeVik.Application.Esm.Services.Bookings;
+
+public class BookingService(ApplicationDbContext db) : CrudService<Booking>(db, "Booking"), IBookingService
+{
+    public async Task<Response<CreateBookingResDto>> CreateBookingAsync(CreateBookingReqDto request)
+    {
+        var file = await Db.PlotFiles.FirstOrDefaultAsync(f => f.Id == request.PlotFileId);
+        if (file == null) return Response<CreateBookingResDto>.Failure("Plot file not found");
+        if (file.Status is not (PlotFileStatus.Available or PlotFileStatus.Reserved))
+            return Response<CreateBookingResDto>.Failure("Plot file is not available for booking");
+        if (!await Db.Customers.AnyAsync(c => c.Id == request.CustomerId)) return Response<CreateBookingResDto>.Failure("Customer not found");
+        var plan = await Db.PaymentPlanConfigs.FirstOrDefaultAsync(p => p.Id == request.PaymentPlanConfigId && p.IsActive);
+        if (plan == null) return Response<CreateBookingResDto>.Failure("Active payment plan not found");
+        var price = await PriceAsync(file);
+        if (price == null) return Response<CreateBookingResDto>.Failure("No active base price rule for this plot file");
+
+        var booking = request.Adapt<Booking>();
+        booking.BookingNo = $"BK-{await Set.IgnoreQueryFilters().CountAsync() + 1:D6}";
+        booking.TotalPrice = price.Value;
+        booking.NetPrice = price.Value - request.DiscountAmount;
+        booking.Status = BookingStatus.Active;
+        var down = Math.Round(booking.NetPrice * plan.DownPaymentPercentage / 100, 2);
+        var n = plan.NumberOfInstallments;
+        var each = n == 0 ? 0 : Math.Round((booking.NetPrice - down) / n, 2);
+        for (var i = 0; i <= n; i++)
+            booking.Vouchers.Add(new Voucher
+            {
+                VoucherNo = $"{booking.BookingNo}-{i:D2}",
+                VoucherType = i == 0 ? VoucherType.DownPayment : VoucherType.Installment,
+                Amount = i == 0 ? down : i < n ? each : booking.NetPrice - down - each * (n - 1),
+                DueDate = booking.BookingDate.AddMonths(i * plan.InstallmentIntervalMonths),
+                Status = VoucherStatus.Pending
+            });
+        file.Status = PlotFileStatus.Booked;
+        file.CustomerId = booking.CustomerId;
+        return await CreateAsync<CreateBookingResDto>(booking);
+    }
+
+    private async Task<decimal?> PriceAsync(PlotFile file)
+    {
+        var today = DateTime.Today.AddDays(1);
+        var rule = (await Db.BasePriceRules.Where(r => r.IsActive && r.PlotSizeId == file.PlotSizeId && r.PlotUseType == file.PlotUseType && r.EffectiveFrom < today).ToListAsync())
+            .MaxBy(r => r.EffectiveFrom);
+        if (rule == null) return null;
+        var premium = (await Db.PremiumRules.Where(r => r.IsActive).ToListAsync()).Where(r => file.Features.Contains(r.FeatureType)).Sum(r => r.PremiumPercentage);
+        return Math.Round(rule.BasePrice * (1 + premium / 100), 2);
+    }
+}
