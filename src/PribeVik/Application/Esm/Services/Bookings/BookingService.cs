@@ -6,6 +6,7 @@ using PribeVik.Application.Esm.Services.Bookings.Dtos;
 using PribeVik.Common.Models.Responses;
 using PribeVik.Domain.Esm;
 using PribeVik.Infrastructure.Persistence;
+using PribeVik.Infrastructure.Reports;
 
 namespace PribeVik.Application.Esm.Services.Bookings;
 
@@ -44,6 +45,52 @@ public class BookingService(ApplicationDbContext db) : CrudService<Booking>(db, 
         file.CustomerId = booking.CustomerId;
         return await CreateAsync<CreateBookingResDto>(booking);
     }
+
+    public async Task<Response<GetBookingResDto>> GetBookingByIdAsync(long id)
+    {
+        var response = await GetByIdAsync<GetBookingResDto>(id);
+        response.Result?.Vouchers.Sort((a, b) => a.DueDate.CompareTo(b.DueDate));
+        return response;
+    }
+
+    private IQueryable<Booking> Filter(GetBookingListReqDto r) =>
+        Set.Where(b => string.IsNullOrEmpty(r.Keyword) || b.BookingNo.Contains(r.Keyword));
+
+    public Task<Response<ResponseListDto<GetBookingListResDto>>> GetBookingsAsync(GetBookingListReqDto request) => GetListAsync<GetBookingListResDto>(Filter(request), request);
+
+    public Task<Response<byte[]>> DownloadBookingReportAsync(BookingReportRequestDto request) => ReportAsync<GetBookingListResDto>(Filter(request), request.Format);
+
+    public async Task<Response<byte[]>> DownloadBookingDetailFormAsync(long id, string format)
+    {
+        var b = (await GetBookingByIdAsync(id)).Result;
+        if (b == null) return Response<byte[]>.Failure(NotFound);
+        var f = await Db.PlotFiles.Where(p => p.Id == b.PlotFileId).Select(p => new { p.PlotNo, Block = p.Block.Name, Size = p.PlotSize.Name }).FirstAsync();
+        var cnic = await Db.Customers.Where(c => c.Id == b.CustomerId).Select(c => c.CNIC).FirstOrDefaultAsync();
+        static object[] Row(string label, object value) => [label, value, "", "", "", ""];
+        var rows = new List<IReadOnlyList<object>>
+        {
+            Row("Booking No", b.BookingNo), Row("Booking Date", b.BookingDate), Row("Status", b.Status),
+            Row("Customer", b.CustomerName), Row("CNIC", cnic), Row("Plot File", b.FileNo), Row("Plot No", f.PlotNo),
+            Row("Block", f.Block), Row("Plot Size", f.Size), Row("Payment Plan", b.PaymentPlanConfigName), Row("Dealer", b.DealerName),
+            Row("Total Price", b.TotalPrice), Row("Discount", b.DiscountAmount), Row("Net Price", b.NetPrice),
+            new object[] { "Voucher No", "Type", "Amount", "Due Date", "Paid Amount", "Status" }
+        };
+        rows.AddRange(b.Vouchers.Select(v => new object[] { v.VoucherNo, v.VoucherType, v.Amount, v.DueDate, v.PaidAmount, v.Status }));
+        return Response<byte[]>.Success(ReportGenerator.Generate($"Booking {b.BookingNo}", ["Booking Detail Form", "", "", "", "", ""], rows, format), "Booking form generated successfully");
+    }
+
+    public Task<Response<bool>> UpdateBookingAsync(long id, UpdateBookingReqDto request) => UpdateAsync(id, request);
+
+    public Task<Response<bool>> DeleteBookingAsync(long id) => DeleteAsync(id, async booking =>
+    {
+        var vouchers = await Db.Vouchers.Where(v => v.BookingId == id).ToListAsync();
+        if (vouchers.Any(v => v.PaidAmount > 0)) return "Booking has paid vouchers and cannot be deleted";
+        Db.Vouchers.RemoveRange(vouchers);
+        var file = await Db.PlotFiles.FirstAsync(f => f.Id == booking.PlotFileId);
+        file.Status = PlotFileStatus.Available;
+        file.CustomerId = null;
+        return null;
+    });
 
     private async Task<decimal?> PriceAsync(PlotFile file)
     {
