@@ -25,5 +25,5 @@ public class VoucherService(ApplicationDbContext db) : CrudService<Voucher>(db, 
     public Task<Response<bool>> UpdateVoucherAsync(long id, UpdateVoucherReqDto request) => UpdateAsync(id, request);
 
     public Task<Response<bool>> DeleteVoucherAsync(long id) =>
-        DeleteAsync(id, v => Task.FromResult(v.PaidAmount > 0 || v.Status == VoucherStatus.Paid ? "Paid voucher cannot be deleted" : null));
+        DeleteAsync(id, v => Task.FromResult(v.PaidAmount > 0 ? "Paid voucher cannot be deleted" : null));
 }
