@@ -14,7 +14,8 @@ public static class EsmMappings
     public static void Register()
     {
         TypeAdapterConfig.GlobalSettings.AllowImplicitDestinationInheritance = true;
-        TypeAdapterConfig<PlotFile, GetPlotFileListResDto>.NewConfig().Map(d => d.CustomerName, s => s.Customer.FirstName + " " + s.Customer.LastName);
+        TypeAdapterConfig<PlotFile, GetPlotFileListResDto>.NewConfig()
+            .Map(d => d.CustomerName, s => s.CustomerId == null ? null : s.Customer.FirstName + " " + s.Customer.LastName);
         TypeAdapterConfig<Booking, GetBookingListResDto>.NewConfig().Map(d => d.FileNo, s => s.PlotFile.FileNo)
             .Map(d => d.CustomerName, s => s.Customer.FirstName + " " + s.Customer.LastName);
         TypeAdapterConfig<Voucher, GetVoucherListResDto>.NewConfig().Map(d => d.BookingNo, s => s.Booking.BookingNo);
