@@ -88,7 +88,7 @@ public class AccountService(ApplicationDbContext db, ICurrentUserService current
         user.EmailVerificationToken = Guid.NewGuid().ToString("N");
         Db.Users.Add(user);
         await Db.SaveChangesAsync();
-        await email.SendAsync(user.Email, "Verify your e-mail", $"Your e-mail verification token is {user.EmailVerificationToken}");
+        await email.SendAsync(user.Email, "Verify your e-mail", $"E-mail verification token: {user.EmailVerificationToken}");
         return Ok(user.Id, "User created successfully");
     }
 
@@ -134,7 +134,7 @@ public class AccountService(ApplicationDbContext db, ICurrentUserService current
         user.PasswordResetToken = Guid.NewGuid().ToString("N");
         user.PasswordResetTokenExpiry = DateTime.UtcNow.AddHours(1);
         await Db.SaveChangesAsync();
-        await email.SendAsync(user.Email, "Reset your password", $"Your password reset token, valid for one hour, is {user.PasswordResetToken}");
+        await email.SendAsync(user.Email, "Reset your password (token valid for one hour)", $"Password reset token: {user.PasswordResetToken}");
         return Ok(true, "Password reset e-mail sent");
     }
 
