@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.SignalR;
-using System.Security.Claims;
 using PribeVik.Infrastructure.Identity;
 
 namespace PribeVik.NotificationHub;
@@ -24,16 +23,16 @@ public class SignalrHub : Hub
 
     public static ConnectedUser GetUserConnectionInfo(long userId) => Connections.Values.FirstOrDefault(c => c.UserId == userId);
 
-    // Claims come from the connection: IHttpContextAccessor has no request here under long polling.
+    // Claims come from Context.User: with long polling the hub runs outside the request that
+    // IHttpContextAccessor (and so ICurrentUserService) would see.
     public override Task OnConnectedAsync()
     {
-        var user = Context.User;
         Connections[Context.ConnectionId] = new ConnectedUser
         {
             ConnectionId = Context.ConnectionId,
             UserId = long.TryParse(Context.UserIdentifier, out var userId) ? userId : 0,
-            TenantId = long.TryParse(user?.FindFirstValue(JwtTokenService.TenantIdClaim), out var tenantId) ? tenantId : 0,
-            DisplayName = user?.FindFirstValue(ClaimTypes.Name),
+            TenantId = long.TryParse(Context.User?.FindFirst(JwtTokenService.TenantIdClaim)?.Value, out var tenantId) ? tenantId : 0,
+            DisplayName = Context.User?.Identity?.Name,
             ConnectedAt = DateTime.UtcNow
         };
         return base.OnConnectedAsync();
