@@ -153,6 +153,8 @@ public class ApplicationDbContext(DbContextOptions<ApplicationDbContext> options
         return result;
     }
 
+    // Passwords and the e-mailed tokens stay out of the audit rows, which users can read.
     private static Dictionary<string, object> Changes(EntityEntry entry, Func<PropertyEntry, bool> include) =>
-        entry.Properties.Where(p => p.Metadata.Name != nameof(BaseEntity.Id) && include(p)).ToDictionary(p => p.Metadata.Name, p => p.CurrentValue);
+        entry.Properties.Where(p => p.Metadata.Name != nameof(BaseEntity.Id) && !p.Metadata.Name.Contains("Password") && !p.Metadata.Name.Contains("Token") && include(p))
+            .ToDictionary(p => p.Metadata.Name, p => p.CurrentValue);
 }
