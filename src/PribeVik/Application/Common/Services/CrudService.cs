@@ -45,7 +45,7 @@ public abstract class CrudService<TEntity>(ApplicationDbContext db, string entit
     {
         var entity = await Set.FirstOrDefaultAsync(e => e.Id == id);
         if (entity == null) return Response<bool>.Failure(NotFound);
-        request.Adapt(entity);
+        request.Adapt(entity, request.GetType(), typeof(TEntity));
         entity.Id = id;
         var error = validate == null ? null : await validate(entity);
         if (error != null) return Response<bool>.Failure(error);
