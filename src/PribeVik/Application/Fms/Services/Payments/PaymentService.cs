@@ -15,9 +15,9 @@ public class PaymentService(ApplicationDbContext db) : CrudService<Payment>(db, 
     static PaymentService()
     {
         TypeAdapterConfig<Payment, GetPaymentListResDto>.NewConfig()
-            .Map(d => d.CustomerName, s => s.Customer.FirstName + " " + s.Customer.LastName)
+            .Map(d => d.CustomerName, s => s.CustomerId == null ? null : (s.Customer.FirstName + " " + s.Customer.LastName).Trim())
             .Map(d => d.VoucherNo, s => s.Voucher.VoucherNo)
-            .Map(d => d.BankAccountName, s => s.BankAccount.BankName + " - " + s.BankAccount.AccountNumber);
+            .Map(d => d.BankAccountName, s => s.BankAccountId == null ? null : s.BankAccount.BankName + " - " + s.BankAccount.AccountNumber);
         TypeAdapterConfig<Payment, GetPaymentResDto>.NewConfig().Inherits<Payment, GetPaymentListResDto>();
     }
 
