@@ -11,8 +11,7 @@ namespace PribeVik.Application.Fms.Services.GlAccounts;
 public class GlAccountService(ApplicationDbContext db) : CrudService<GlAccount>(db, "GL account"), IGlAccountService
 {
     private async Task<string> Validate(GlAccount a) =>
-        await Set.AnyAsync(x => x.Code == a.Code && x.Id != a.Id) ? "Code already exists"
-        : a.ParentAccountId != null && !await Set.AnyAsync(x => x.Id == a.ParentAccountId) ? "Parent account not found" : null;
+        await Set.AnyAsync(x => x.Code == a.Code && x.Id != a.Id) ? "Code already exists" : null;
 
     private async Task<string> CanDelete(GlAccount a) =>
         await Set.AnyAsync(x => x.ParentAccountId == a.Id) ? "GL account has child accounts"

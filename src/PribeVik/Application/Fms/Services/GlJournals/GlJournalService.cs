@@ -17,14 +17,12 @@ public class GlJournalService(ApplicationDbContext db) : CrudService<GlJournal>(
     private async Task<string> Apply(GlJournal j, CreateGlJournalReqDto r)
     {
         var lines = r.Lines ?? new();
-        var ids = lines.Select(l => l.GlAccountId).Distinct().ToList();
         var date = r.JournalDate.Date;
         var period = await Db.GlPeriods.FirstOrDefaultAsync(p => p.Status == GlPeriodStatus.Open && p.StartDate <= date && p.EndDate >= date);
         var error = lines.Count < 2 ? "A journal needs at least two lines"
             : lines.Any(l => l.Debit > 0 == l.Credit > 0) ? "Each line needs exactly one of debit or credit above zero"
             : lines.Sum(l => l.Debit) != lines.Sum(l => l.Credit) ? "Total debit must equal total credit"
-            : period == null ? "Journal date is not in an open period"
-            : await Db.GlAccounts.CountAsync(a => ids.Contains(a.Id)) != ids.Count ? "GL account not found" : null;
+            : period == null ? "Journal date is not in an open period" : null;
         if (error != null) return error;
         Db.GlJournalLines.RemoveRange(j.Lines);
         r.Adapt(j);
@@ -60,8 +58,7 @@ public class GlJournalService(ApplicationDbContext db) : CrudService<GlJournal>(
     {
         var journal = await Set.Include(x => x.Lines).FirstOrDefaultAsync(x => x.Id == id);
         var error = journal == null ? NotFound : journal.Status != GlJournalStatus.Draft ? NotDraft : await Apply(journal, request);
-        if (error != null) return Response<bool>.Failure(error);
-        await Db.SaveChangesAsync();
+        if ((error ??= await SaveAsync()) != null) return Response<bool>.Failure(error);
         return Response<bool>.Success(true, "GL journal updated successfully");
     }
 

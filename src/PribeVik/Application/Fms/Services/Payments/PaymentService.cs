@@ -28,8 +28,6 @@ public class PaymentService(ApplicationDbContext db) : CrudService<Payment>(db, 
     private async Task<string> Validate(Payment p)
     {
         if (p.Amount <= 0) return "Amount must be greater than zero";
-        if (p.CustomerId != null && !await Db.Customers.AnyAsync(c => c.Id == p.CustomerId)) return "Customer not found";
-        if (p.BankAccountId != null && !await Db.BankAccounts.AnyAsync(b => b.Id == p.BankAccountId)) return "Bank account not found";
         if (p.VoucherId == null) return null;
         var voucher = await Db.Vouchers.FirstOrDefaultAsync(v => v.Id == p.VoucherId);
         if (voucher == null) return "Voucher not found";
