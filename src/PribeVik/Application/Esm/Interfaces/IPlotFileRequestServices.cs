@@ -1,0 +1,15 @@
+using PribeVik.Application.Esm.Services.PlotFileDiscountRequests.Dtos;
+using PribeVik.Application.Esm.Services.PlotFileMergeRequests.Dtos;
+using PribeVik.Application.Esm.Services.PlotFileRefundRequests.Dtos;
+using PribeVik.Application.Esm.Services.PlotFileRequests;
+using PribeVik.Application.Esm.Services.PlotFileTransferRequests.Dtos;
+
+namespace PribeVik.Application.Esm.Interfaces;
+
+public interface IPlotFileDiscountRequestService : IPlotFileRequestService<CreatePlotFileDiscountRequestReqDto, CreatePlotFileDiscountRequestResDto, GetPlotFileDiscountRequestResDto, GetPlotFileDiscountRequestListResDto>;
+
+public interface IPlotFileMergeRequestService : IPlotFileRequestService<CreatePlotFileMergeRequestReqDto, CreatePlotFileMergeRequestResDto, GetPlotFileMergeRequestResDto, GetPlotFileMergeRequestListResDto>;
+
+public interface IPlotFileRefundRequestService : IPlotFileRequestService<CreatePlotFileRefundRequestReqDto, CreatePlotFileRefundRequestResDto, GetPlotFileRefundRequestResDto, GetPlotFileRefundRequestListResDto>;
+
+public interface IPlotFileTransferRequestService : IPlotFileRequestService<CreatePlotFileTransferRequestReqDto, CreatePlotFileTransferRequestResDto, GetPlotFileTransferRequestResDto, GetPlotFileTransferRequestListResDto>;
