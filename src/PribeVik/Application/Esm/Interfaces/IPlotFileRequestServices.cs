@@ -1,3 +1,5 @@
+using PribeVik.Application.Esm.Services.Bookings.Dtos;
+using PribeVik.Application.Esm.Services.PlotFileBookingRequests.Dtos;
 using PribeVik.Application.Esm.Services.PlotFileDiscountRequests.Dtos;
 using PribeVik.Application.Esm.Services.PlotFileMergeRequests.Dtos;
 using PribeVik.Application.Esm.Services.PlotFileRefundRequests.Dtos;
@@ -13,3 +15,5 @@ public interface IPlotFileMergeRequestService : IPlotFileRequestService<CreatePl
 public interface IPlotFileRefundRequestService : IPlotFileRequestService<CreatePlotFileRefundRequestReqDto, CreatePlotFileRefundRequestResDto, GetPlotFileRefundRequestResDto, GetPlotFileRefundRequestListResDto>;
 
 public interface IPlotFileTransferRequestService : IPlotFileRequestService<CreatePlotFileTransferRequestReqDto, CreatePlotFileTransferRequestResDto, GetPlotFileTransferRequestResDto, GetPlotFileTransferRequestListResDto>;
+
+public interface IPlotFileBookingRequestService : IPlotFileRequestService<CreateBookingReqDto, CreatePlotFileBookingRequestResDto, GetPlotFileBookingRequestResDto, GetPlotFileBookingRequestListResDto>;
