@@ -42,6 +42,8 @@ public interface IPlotFileRequestService<TCreate, TCreateRes, TGet, TList>
 public abstract class PlotFileRequestService<TRequest, TCreate, TCreateRes, TGet, TList>(ApplicationDbContext db, ICurrentUserService user, string name)
     : CrudService<TRequest>(db, name), IPlotFileRequestService<TCreate, TCreateRes, TGet, TList> where TRequest : PlotFileRequest
 {
+    private readonly string kind = name;
+
     protected abstract Task<string> Validate(TRequest request);
     protected abstract Task<string> Apply(TRequest request);
 
@@ -76,11 +78,11 @@ public abstract class PlotFileRequestService<TRequest, TCreate, TCreateRes, TGet
     {
         var request = await Set.FirstOrDefaultAsync(r => r.Id == id);
         if (request == null) return Response<bool>.Failure(NotFound);
-        if (request.Status != RequestStatus.Pending) return Response<bool>.Failure($"{name} is already {request.Status.ToString().ToLower()}");
+        if (request.Status != RequestStatus.Pending) return Response<bool>.Failure($"{kind} is already {request.Status.ToString().ToLower()}");
         var error = await apply(request);
         if (error != null) return Response<bool>.Failure(error);
         (request.Status, request.Remarks, request.ReviewedBy, request.ReviewedAt) = (status, remarks, user.UserId, DateTime.UtcNow);
         await Db.SaveChangesAsync();
-        return Response<bool>.Success(true, $"{name} {status.ToString().ToLower()} successfully");
+        return Response<bool>.Success(true, $"{kind} {status.ToString().ToLower()} successfully");
     }
 }
