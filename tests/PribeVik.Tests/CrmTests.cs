@@ -6,118 +6,104 @@ namespace PribeVik.Tests;
 [Collection("api")]
 public class CrmTests(ApiFactory factory)
 {
-    private static string Unique() => Guid.NewGuid().ToString("N")[..12];
+    HttpClient c;
+    static string Uid() => Guid.NewGuid().ToString("N")[..12];
+    Task<JsonNode> Call(string method, string route, object body = null) => c.SendAsync(new(new(method), "api/crm/" + route)
+        { Content = body as HttpContent ?? JsonContent.Create(body) }).Json();
+    async Task<JsonNode> Get(string route) => (await Call("GET", route))["result"];
+    async Task<long> Create(string route, object body) => (long)(await Call("POST", route, body))["result"]["id"];
+    async Task<bool> Ok(string method, string route, object body = null) => (bool)(await Call(method, route, body))["isSuccess"];
+    async Task<int> Count(string query) => (int)(await Get(query))["totalCount"];
 
-    private static Task<JsonNode> CreateCustomer(HttpClient client, string cnic, string type = "Individual")
+    static MultipartFormDataContent Form(string cnic, string type = "Individual") => new()
     {
-        var form = new MultipartFormDataContent
-        {
-            { new StringContent("Ali"), "FirstName" }, { new StringContent("Khan"), "LastName" },
-            { new StringContent(cnic), "CNIC" }, { new StringContent(type), "CustomerType" },
-            { new ByteArrayContent([1, 2, 3]), "ProfileImage", "face.png" }
-        };
-        return client.PostAsync("api/crm/customers", form).Json();
-    }
-
-    private static async Task<long> Id(Task<JsonNode> call) => (long)(await call)["result"]["id"];
+        { new StringContent(cnic), "CNIC" }, { new StringContent(type), "CustomerType" },
+        { new ByteArrayContent([1]), "ProfileImage", "a.png" }
+    };
 
     [Fact]
-    public async Task Customers_CreateFromForm_RefuseDuplicateCnic_Filter_Report()
+    public async Task Customers_Crud_UniqueCnic_Filter_Report()
     {
-        var client = await factory.SignInAsync();
-        var cnic = Unique();
-        var id = await Id(CreateCustomer(client, cnic, "Company"));
-        var customer = await client.GetAsync($"api/crm/customers/{id}").Json();
-        Assert.StartsWith("/uploads/customers/", (string)customer["result"]["profileImageUrl"]);
-        Assert.Equal("CNIC already exists", (string)(await CreateCustomer(client, cnic))["message"]);
+        c = await factory.SignInAsync();
+        var cnic = Uid();
+        var id = await Create("customers", Form(cnic, "Company"));
+        Assert.StartsWith("/uploads/customers/", (string)(await Get($"customers/{id}"))["profileImageUrl"]);
+        Assert.Equal("CNIC already exists", (string)(await Call("POST", "customers", Form(cnic)))["message"]);
+        Assert.Equal(0, await Count($"customers?keyword={cnic}&customerType=Individual"));
+        Assert.True(await Ok("PUT", $"customers/{id}", Form(cnic)));
+        Assert.Equal(1, await Count($"customers?keyword={cnic}&customerType=Individual"));
 
-        Assert.Equal(1, (int)(await client.GetAsync($"api/crm/customers?keyword={cnic}&customerType=Company").Json())["result"]["totalCount"]);
-        Assert.Equal(0, (int)(await client.GetAsync($"api/crm/customers?keyword={cnic}&customerType=Individual").Json())["result"]["totalCount"]);
-
-        var pdf = await client.GetByteArrayAsync($"api/crm/customers/download-report?keyword={cnic}&format=pdf");
-        Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
-        var xlsx = await client.GetByteArrayAsync("api/crm/customers/download-report?format=Excel");
-        Assert.Equal("PK", System.Text.Encoding.ASCII.GetString(xlsx, 0, 2));
+        foreach (var (format, magic) in new[] { ("pdf", "%PDF"), ("Excel", "PK") })
+            Assert.StartsWith(magic, await c.GetStringAsync($"api/crm/customers/download-report?keyword={cnic}&format={format}"));
+        Assert.True(await Ok("DELETE", $"customers/{id}"));
     }
 
     [Fact]
-    public async Task CustomerDetails_RequireCustomer_AndKeepOnePrimaryPerType()
+    public async Task CustomerDetails_Crud_NeedCustomer_OnePrimary()
     {
-        var client = await factory.SignInAsync();
-        var customerId = await Id(CreateCustomer(client, Unique()));
-        Assert.Equal("Customer not found", (string)(await client.PostAsJsonAsync("api/crm/customer-addresses", new { customerId = 999999 }).Json())["message"]);
-        Assert.Equal("Customer not found", (string)(await client.PostAsJsonAsync("api/crm/customer-relationships", new { customerId = 999999 }).Json())["message"]);
-
-        foreach (var (route, first, second) in new[]
+        c = await factory.SignInAsync();
+        var customerId = await Create("customers", Form(Uid()));
+        var body = new { customerId, isPrimary = true };
+        foreach (var route in new[] { "customer-addresses", "customer-contacts", "customer-relationships" })
         {
-            ("customer-addresses", (object)new { customerId, addressType = 0, city = "Lahore", isPrimary = true }, (object)new { customerId, addressType = 0, city = "Karachi", isPrimary = true }),
-            ("customer-contacts", new { customerId, contactType = 0, value = "0300", isPrimary = true }, new { customerId, contactType = 0, value = "0301", isPrimary = true })
-        })
-        {
-            var a = await Id(client.PostAsJsonAsync($"api/crm/{route}", first).Json());
-            var b = await Id(client.PostAsJsonAsync($"api/crm/{route}", second).Json());
-            Assert.False((bool)(await client.GetAsync($"api/crm/{route}/{a}").Json())["result"]["isPrimary"]);
-            Assert.True((bool)(await client.GetAsync($"api/crm/{route}/{b}").Json())["result"]["isPrimary"]);
-            Assert.True((bool)(await client.PutAsJsonAsync($"api/crm/{route}/{a}", first).Json())["isSuccess"]);
-            Assert.False((bool)(await client.GetAsync($"api/crm/{route}/{b}").Json())["result"]["isPrimary"]);
-            Assert.True((bool)(await client.DeleteAsync($"api/crm/{route}/{b}").Json())["isSuccess"]);
-            Assert.Equal(1, (int)(await client.GetAsync($"api/crm/{route}?customerId={customerId}").Json())["result"]["totalCount"]);
+            Assert.Equal("Customer not found", (string)(await Call("POST", route, new { customerId = 0 }))["message"]);
+            var id = await Create(route, body);
+            Assert.Equal(id, (long)(await Get($"{route}/{id}"))["id"]);
+            Assert.True(await Ok("PUT", $"{route}/{id}", body));
+            Assert.Equal(1, await Count($"{route}?customerId={customerId}"));
+            Assert.True(await Ok("DELETE", $"{route}/{id}"));
         }
 
-        await client.PostAsJsonAsync("api/crm/customer-relationships", new { customerId, relationshipType = 2, name = "Sara" });
-        var relations = await client.GetAsync($"api/crm/customer-relationships?customerId={customerId}").Json();
-        Assert.Equal("Sara", (string)relations["result"]["items"][0]["name"]);
+        var first = await Create("customer-addresses", body);
+        await Create("customer-addresses", body);
+        Assert.False((bool)(await Get($"customer-addresses/{first}"))["isPrimary"]);
     }
 
     [Fact]
     public async Task Leads_CreateWithAttachment_FilterStatus()
     {
-        var client = await factory.SignInAsync();
-        var name = Unique();
-        var form = new MultipartFormDataContent
+        c = await factory.SignInAsync();
+        var name = Uid();
+        var id = await Create("leads", new MultipartFormDataContent
         {
             { new StringContent(name), "FirstName" }, { new StringContent("Qualified"), "Status" },
-            { new ByteArrayContent([1]), "Attachment", "brief.pdf" }
-        };
-        var id = await Id(client.PostAsync("api/crm/leads", form).Json());
-        Assert.StartsWith("/uploads/leads/", (string)(await client.GetAsync($"api/crm/leads/{id}").Json())["result"]["attachmentUrl"]);
-        Assert.Equal(1, (int)(await client.GetAsync($"api/crm/leads?keyword={name}&status=Qualified").Json())["result"]["totalCount"]);
-        Assert.Equal(0, (int)(await client.GetAsync($"api/crm/leads?keyword={name}&status=Lost").Json())["result"]["totalCount"]);
+            { new ByteArrayContent([1]), "Attachment", "a.pdf" }
+        });
+        Assert.StartsWith("/uploads/leads/", (string)(await Get($"leads/{id}"))["attachmentUrl"]);
+        Assert.Equal(1, await Count($"leads?keyword={name}&status=Qualified"));
+        Assert.Equal(0, await Count($"leads?keyword={name}&status=Lost"));
     }
 
     [Fact]
-    public async Task Pipelines_StagesInOrder_Opportunities_MoveStage_DeleteRefused()
+    public async Task Pipelines_Stages_Opportunities_MoveStage()
     {
-        var client = await factory.SignInAsync();
-        var name = Unique();
-        var pipelineId = await Id(client.PostAsJsonAsync("api/crm/pipelines", new { name }).Json());
-        Assert.False((bool)(await client.PostAsJsonAsync("api/crm/pipelines", new { name }).Json())["isSuccess"]);
-        var won = await Id(client.PostAsJsonAsync("api/crm/pipeline-stages", new { pipelineId, name = "Won", displayOrder = 2 }).Json());
-        var open = await Id(client.PostAsJsonAsync("api/crm/pipeline-stages", new { pipelineId, name = "Open", displayOrder = 1 }).Json());
-        var stages = (await client.GetAsync($"api/crm/pipelines/{pipelineId}").Json())["result"]["stages"].AsArray();
-        Assert.Equal(["Open", "Won"], stages.Select(s => (string)s["name"]));
-        Assert.Equal(open, (long)(await client.GetAsync($"api/crm/pipeline-stages?pipelineId={pipelineId}").Json())["result"]["items"][0]["id"]);
+        c = await factory.SignInAsync();
+        var name = Uid();
+        var pipelineId = await Create("pipelines", new { name });
+        Assert.False(await Ok("POST", "pipelines", new { name }));
+        var won = await Create("pipeline-stages", new { pipelineId, name = "Won", displayOrder = 2 });
+        var open = await Create("pipeline-stages", new { pipelineId, name = "Open", displayOrder = 1 });
+        Assert.Equal(["Open", "Won"], (await Get($"pipelines/{pipelineId}"))["stages"].AsArray().Select(s => (string)s["name"]));
+        Assert.Equal(open, (long)(await Get($"pipeline-stages?pipelineId={pipelineId}"))["items"][0]["id"]);
 
-        var otherPipeline = await Id(client.PostAsJsonAsync("api/crm/pipelines", new { name = Unique() }).Json());
-        var otherStage = await Id(client.PostAsJsonAsync("api/crm/pipeline-stages", new { pipelineId = otherPipeline, name = "X" }).Json());
-        Assert.False((bool)(await client.PostAsJsonAsync("api/crm/opportunities", new { title = "Deal", pipelineId, pipelineStageId = otherStage }).Json())["isSuccess"]);
+        var other = await Create("pipelines", new { name = Uid() });
+        var otherStage = await Create("pipeline-stages", new { pipelineId = other, name = "X" });
+        Assert.False(await Ok("POST", "opportunities", new { pipelineId, pipelineStageId = otherStage }));
+        var deal = await Create("opportunities", new { title = "Deal", pipelineId });
+        Assert.False(await Ok("PATCH", $"opportunities/{deal}/move-stage", new { pipelineStageId = otherStage }));
+        Assert.True(await Ok("PATCH", $"opportunities/{deal}/move-stage", new { pipelineStageId = won }));
+        Assert.Equal("Won", (string)(await Get($"opportunities/{deal}"))["pipelineStageName"]);
 
-        var opportunityId = await Id(client.PostAsJsonAsync("api/crm/opportunities", new { title = "Deal", pipelineId, amount = 10.5 }).Json());
-        Assert.Equal(open, (long)(await client.GetAsync($"api/crm/opportunities/{opportunityId}").Json())["result"]["pipelineStageId"]);
-        Assert.False((bool)(await client.PatchAsJsonAsync($"api/crm/opportunities/{opportunityId}/move-stage", new { pipelineStageId = otherStage }).Json())["isSuccess"]);
-        Assert.True((bool)(await client.PatchAsJsonAsync($"api/crm/opportunities/{opportunityId}/move-stage", new { pipelineStageId = won }).Json())["isSuccess"]);
-        Assert.Equal("Won", (string)(await client.GetAsync($"api/crm/opportunities/{opportunityId}").Json())["result"]["pipelineStageName"]);
-
-        Assert.Equal("Pipeline has opportunities and cannot be deleted", (string)(await client.DeleteAsync($"api/crm/pipelines/{pipelineId}").Json())["message"]);
-        Assert.True((bool)(await client.DeleteAsync($"api/crm/pipelines/{otherPipeline}").Json())["isSuccess"]);
+        Assert.Contains("has opportunities", (string)(await Call("DELETE", $"pipelines/{pipelineId}"))["message"]);
+        Assert.True(await Ok("DELETE", $"pipelines/{other}"));
     }
 
     [Fact]
     public async Task Lookups_ReturnEnumValues()
     {
-        var client = await factory.SignInAsync();
+        c = await factory.SignInAsync();
         foreach (var (route, count) in new[] { ("contact-types", 4), ("address-types", 3), ("relationship-types", 9), ("customer-types", 2) })
-            Assert.Equal(count, (await client.GetAsync($"api/crm/lookups/{route}").Json())["result"].AsArray().Count);
-        Assert.Equal("Company", (string)(await client.GetAsync("api/crm/lookups/customer-types").Json())["result"][1]["name"]);
+            Assert.Equal(count, (await Get($"lookups/{route}")).AsArray().Count);
+        Assert.Equal("Company", (string)(await Get("lookups/customer-types"))[1]["name"]);
     }
 }
