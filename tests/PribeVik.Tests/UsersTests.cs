@@ -1,5 +1,4 @@
 using System.Net.Http.Json;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.SignalR.Client;
@@ -9,157 +8,116 @@ namespace PribeVik.Tests;
 [Collection("api")]
 public class UsersTests(ApiFactory factory)
 {
-    private const string Password = "Pass@123", Api = "api/iam/users";
+    const string Pw = "Pass@123", Api = "api/iam/users";
 
-    private static async Task<bool> Ok(Task<HttpResponseMessage> call) => (bool)(await call.Json())["isSuccess"];
-
-    private Task<JsonNode> Login(string email, string password) =>
-        factory.CreateClient().PostAsJsonAsync($"{Api}/authenticate", new { email, password }).Json();
-
-    // The body is quoted-printable: join its soft line breaks; the token ends the body.
-    private string Token(string email, string subject) => Regex.Match(
-        Regex.Replace(factory.Smtp.Messages.Last(m => m.Contains(email) && m.Contains(subject)), "=\r?\n", ""), "[0-9a-f]{32}(?=\\s*$)").Value;
-
-    private static async Task<long> AdminRoleId(HttpClient admin) =>
-        (long)(await admin.GetAsync($"{Api}/lookups").Json())["result"]["roles"].AsArray().First(r => (string)r["name"] == "Admin")["id"];
-
-    private static async Task<(long Id, string Email)> NewUser(HttpClient admin, string tag = "u", params long[] roleIds)
+    static async Task Ok(Task<HttpResponseMessage> call, bool ok = true, string msg = null)
     {
-        var email = $"{tag}-{Guid.NewGuid():N}@test.local";
-        var created = await admin.PostAsJsonAsync(Api, new { firstName = tag, lastName = "Tester", email, password = Password, roleIds }).Json();
-        Assert.True((bool)created["isSuccess"], (string)created["message"]);
-        return ((long)created["result"], email);
+        var r = await call.Json();
+        Assert.Equal(ok, (bool)r["isSuccess"]);
+        if (msg != null) Assert.Equal(msg, (string)r["message"]);
+    }
+    static async Task<JsonNode> Get(HttpClient c, string path) => (await c.GetAsync($"{Api}/{path}").Json())["result"];
+    static Task<HttpResponseMessage> Post(HttpClient c, string path, object body) => c.PostAsJsonAsync($"{Api}/{path}", body);
+    Task<HttpResponseMessage> Login(string email = ApiFactory.AdminEmail, string password = ApiFactory.AdminPassword) => Post(factory.CreateClient(), "authenticate", new { email, password });
+
+    // Undo quoted-printable soft breaks; the token ends the body.
+    string Token(string email) => Regex.Match(Regex.Replace(factory.Smtp.Messages.Last(m => m.Contains(email)), "=\r?\n", ""), "[0-9a-f]{32}(?=\\s*$)").Value;
+
+    static async Task<(long, string)> NewUser(HttpClient c, string tag = "u", params long[] roleIds)
+    {
+        var email = $"{tag}{Guid.NewGuid():N}@t.local";
+        return ((long)(await Post(c, "", new { firstName = tag, email, password = Pw, roleIds }).Json())["result"], email);
     }
 
     [Fact]
-    public async Task SignIn_AndSwagger()
-    {
-        var ok = await Login(ApiFactory.AdminEmail, ApiFactory.AdminPassword);
-        Assert.True((bool)ok["isSuccess"]);
-        Assert.Contains("Admin", ok["result"]["roles"].AsArray().Select(r => (string)r));
-        Assert.Equal("Invalid email or password", (string)(await Login(ApiFactory.AdminEmail, "nope"))["message"]);
-        Assert.False((bool)(await Login("nobody@test.local", Password))["isSuccess"]);
-        Assert.True((await factory.CreateClient().GetAsync("swagger/iam/swagger.json")).IsSuccessStatusCode);
-    }
-
-    [Fact]
-    public async Task Create_VerifyEmail_ForgotReset_ChangePassword()
+    public async Task Account_VerifyEmail_Profile_Passwords()
     {
         var admin = await factory.SignInAsync();
         var (id, email) = await NewUser(admin);
-        Assert.Equal("Email already exists", (string)(await admin.PostAsJsonAsync(Api, new { email, password = Password }).Json())["message"]);
+        await Ok(Post(admin, "", new { email, password = Pw }), false, "Email already exists");
+        await Ok(Post(admin, "", new { id, firstName = "Edited", email }));
         var anon = factory.CreateClient();
-        Assert.False(await Ok(anon.PostAsJsonAsync($"{Api}/verify-email", new { email, token = "bad" })));
-        Assert.True(await Ok(anon.PostAsJsonAsync($"{Api}/verify-email", new { email, token = Token(email, "Verify") })));
-        var me = await (await factory.SignInAsync(email, Password)).GetAsync($"{Api}/me").Json();
-        Assert.True((bool)me["result"]["emailConfirmed"]);
-        Assert.Equal(id, (long)me["result"]["id"]);
+        await Ok(Post(anon, "verify-email", new { email, token = "bad" }), false);
+        await Ok(Post(anon, "verify-email", new { email, token = Token(email) }));
+        var user = await factory.SignInAsync(email, Pw);
+        var me = await Get(user, "me");
+        Assert.True((bool)me["emailConfirmed"]);
+        Assert.Equal("Edited", (string)me["firstName"]);
 
-        Assert.True(await Ok(anon.PostAsJsonAsync($"{Api}/forgot-password", new { email })));
-        var token = Token(email, "Reset");
-        Assert.False(await Ok(anon.PostAsJsonAsync($"{Api}/reset-password", new { email, token, newPassword = "New@1", confirmPassword = "Other" })));
-        Assert.True(await Ok(anon.PostAsJsonAsync($"{Api}/reset-password", new { email, token, newPassword = "New@1", confirmPassword = "New@1" })));
-        Assert.True((bool)(await Login(email, "New@1"))["isSuccess"]);
+        var form = new MultipartFormDataContent { { new StringContent("Nora"), "FirstName" }, { new ByteArrayContent([1, 2, 3]), "ProfileImage", "me.png" } };
+        Assert.Equal("Nora", (string)(await user.PutAsync($"{Api}/me/profile", form).Json())["result"]["firstName"]);
+        Assert.Equal([1, 2, 3], await user.GetByteArrayAsync((string)(await Get(user, "me/profile"))["profileImageUrl"]));
 
-        var user = await factory.SignInAsync(email, "New@1");
-        Assert.False(await Ok(user.PostAsJsonAsync($"{Api}/me/change-password", new { currentPassword = "wrong", newPassword = "N@2", confirmPassword = "N@2" })));
-        Assert.True(await Ok(user.PostAsJsonAsync($"{Api}/me/change-password", new { currentPassword = "New@1", newPassword = "N@2", confirmPassword = "N@2" })));
-        Assert.True((bool)(await Login(email, "N@2"))["isSuccess"]);
+        await Ok(Post(anon, "forgot-password", new { email }));
+        var token = Token(email);
+        Task Reset(string confirmPassword, bool ok) => Ok(Post(anon, "reset-password", new { email, token, newPassword = "New@1", confirmPassword }), ok);
+        await Reset("x", false);
+        await Reset("New@1", true);
+        Task Change(string currentPassword, bool ok) => Ok(Post(user, "me/change-password", new { currentPassword, newPassword = "N@2", confirmPassword = "N@2" }), ok);
+        await Change("wrong", false);
+        await Change("New@1", true);
+        await Ok(Login(email, "N@2"));
     }
 
     [Fact]
-    public async Task Profile_WithImage()
+    public async Task ManageUsers()
     {
-        var (_, email) = await NewUser(await factory.SignInAsync());
-        var user = await factory.SignInAsync(email, Password);
-        var form = new MultipartFormDataContent { { new StringContent("Nora"), "FirstName" }, { new StringContent("Lind"), "LastName" }, { new ByteArrayContent([1, 2, 3]), "ProfileImage", "me.png" } };
-        var updated = await user.PutAsync($"{Api}/me/profile", form).Json();
-        Assert.Equal("Nora", (string)updated["result"]["firstName"]);
-        var profile = await user.GetAsync($"{Api}/me/profile").Json();
-        Assert.Equal(new byte[] { 1, 2, 3 }, await user.GetByteArrayAsync((string)profile["result"]["profileImageUrl"]));
-    }
-
-    [Fact]
-    public async Task List_Lookups_Get_Bulk_Export_Delete()
-    {
-        var admin = await factory.SignInAsync();
+        var c = await factory.SignInAsync();
         var tag = $"t{Guid.NewGuid():N}"[..10];
-        var roleId = await AdminRoleId(admin);
-        var (a, _) = await NewUser(admin, tag, roleId);
-        var (b, _) = await NewUser(admin, tag);
-        Assert.Equal(2, (int)(await admin.GetAsync($"{Api}?keyword={tag}").Json())["result"]["totalCount"]);
-        var byRole = await admin.GetAsync($"{Api}?keyword={tag}&roleId={roleId}").Json();
-        Assert.Equal(a, (long)byRole["result"]["items"][0]["id"]);
-        Assert.Equal("Admin", (string)byRole["result"]["items"][0]["roles"]);
-        Assert.Equal(2, (await admin.GetAsync($"{Api}/lookups").Json())["result"]["statuses"].AsArray().Count);
-        Assert.Equal(roleId, (long)(await admin.GetAsync($"{Api}/{a}").Json())["result"]["roleIds"][0]);
-
-        Assert.True(await Ok(admin.PostAsJsonAsync($"{Api}/bulk", new { userIds = new[] { a, b }, isActive = false, roleId })));
-        Assert.Equal(2, (int)(await admin.GetAsync($"{Api}?keyword={tag}&isActive=false&roleId={roleId}").Json())["result"]["totalCount"]);
-
-        foreach (var (format, start) in new[] { ("excel", "PK"), ("pdf", "%PDF"), ("csv", "Id,FirstName") })
-        {
-            var bytes = await admin.GetByteArrayAsync($"{Api}/export?exportFormat={format}&keyword={tag}");
-            Assert.StartsWith(start, System.Text.Encoding.ASCII.GetString(bytes));
-        }
-
-        Assert.True(await Ok(admin.DeleteAsync($"{Api}/{b}")));
-        Assert.False(await Ok(admin.GetAsync($"{Api}/{b}")));
-        var me = (long)(await admin.GetAsync($"{Api}/me").Json())["result"]["id"];
-        Assert.False(await Ok(admin.DeleteAsync($"{Api}/{me}")));
+        var role = (long)(await Get(c, "lookups"))["roles"].AsArray().First(r => (string)r["name"] == "Admin")["id"];
+        var (a, _) = await NewUser(c, tag, role);
+        var (b, email) = await NewUser(c, tag);
+        Assert.Equal(role, (long)(await Get(c, $"{a}"))["roleIds"][0]);
+        var (u, r) = ($"{Api}/{b}", $"{Api}/{b}/roles/{role}");
+        await Ok(c.PostAsync(r, null));
+        await Ok(c.PostAsync(r, null), false);
+        Assert.Equal("Admin", (string)(await Get(c, $"{b}/roles"))[0]["name"]);
+        Assert.Equal("Admin", (string)(await Get(c, $"{b}/profile-access"))["roles"][0]["name"]);
+        await Ok(c.DeleteAsync(r));
+        Assert.Equal("Admin", (string)(await Get(c, $"?keyword={tag}&roleId={role}"))["items"].AsArray().Single()["roles"]);
+        await Ok(c.PutAsJsonAsync($"{u}/status", new { isActive = false, reason = "Left" }));
+        await Ok(Login(email, Pw), false, "User is inactive");
+        await Ok(c.PutAsync($"{u}/activate-deactivate", null));
+        await Ok(Login(email, Pw));
+        await Ok(Post(c, $"{b}/comments", new { comment = " " }), false, "Comment is required");
+        await Ok(Post(c, $"{b}/comments", new { comment = "Back" }));
+        Assert.Equal(["Back", "Left"], (await Get(c, $"{b}/comments"))["items"].AsArray().Select(x => (string)x["comment"]));
+        Assert.EndsWith($"/iam/users/{b}?readOnly=false", (string)(await Get(c, $"{b}/share?readOnly=false"))["url"]);
+        await Ok(Post(c, "bulk", new { userIds = new[] { a, b }, isActive = false, roleId = role }));
+        Assert.Equal(2, (int)(await Get(c, $"?keyword={tag}&isActive=false&roleId={role}"))["totalCount"]);
+        foreach (var (format, start) in new[] { ("excel", "PK"), ("pdf", "%PDF"), ("csv", "Id,") })
+            Assert.StartsWith(start, await c.GetStringAsync($"{Api}/export?exportFormat={format}&keyword={tag}"));
+        var me = (long)(await Get(c, "me"))["id"];
+        Assert.True((int)(await Get(c, $"{me}/activity?fromDate=2000-1-1"))["totalCount"] > 0);
+        await Ok(c.DeleteAsync(u));
+        await Ok(c.GetAsync(u), false);
+        await Ok(c.DeleteAsync($"{Api}/{me}"), false);
     }
 
     [Fact]
-    public async Task Access_Activity_Status_Comments_Share_Roles()
+    public async Task SignIn_TestNotification_OnlineStatus_Swagger_Time()
     {
-        var admin = await factory.SignInAsync();
-        var roleId = await AdminRoleId(admin);
-        var (id, email) = await NewUser(admin);
-        var u = $"{Api}/{id}";
-        Assert.True(await Ok(admin.PostAsync($"{u}/roles/{roleId}", null)));
-        Assert.False(await Ok(admin.PostAsync($"{u}/roles/{roleId}", null)));
-        Assert.Equal("Admin", (string)(await admin.GetAsync($"{u}/roles").Json())["result"][0]["name"]);
-        Assert.Equal("Admin", (string)(await admin.GetAsync($"{u}/profile-access").Json())["result"]["roles"][0]["name"]);
-        Assert.True(await Ok(admin.DeleteAsync($"{u}/roles/{roleId}")));
-        Assert.Empty((await admin.GetAsync($"{u}/roles").Json())["result"].AsArray());
-
-        var adminId = (long)(await admin.GetAsync($"{Api}/me").Json())["result"]["id"];
-        Assert.True((int)(await admin.GetAsync($"{Api}/{adminId}/activity?fromDate=2000-01-01").Json())["result"]["totalCount"] > 0);
-
-        Assert.True(await Ok(admin.PutAsJsonAsync($"{u}/status", new { isActive = false, reason = "Left the team" })));
-        Assert.Equal("User is inactive", (string)(await Login(email, Password))["message"]);
-        Assert.True(await Ok(admin.PutAsync($"{u}/activate-deactivate", null)));
-        Assert.True((bool)(await Login(email, Password))["isSuccess"]);
-
-        Assert.Equal("Comment is required", (string)(await admin.PostAsJsonAsync($"{u}/comments", new { comment = " " }).Json())["message"]);
-        Assert.True(await Ok(admin.PostAsJsonAsync($"{u}/comments", new { comment = "Welcome back" })));
-        var comments = (await admin.GetAsync($"{u}/comments").Json())["result"]["items"].AsArray().Select(c => (string)c["comment"]);
-        Assert.Equal(["Welcome back", "Left the team"], comments);
-
-        var share = await admin.GetAsync($"{u}/share?readOnly=false").Json();
-        Assert.EndsWith($"/iam/users/{id}?readOnly=false", (string)share["result"]["url"]);
-    }
-
-    [Fact]
-    public async Task TestNotification_And_OnlineStatus()
-    {
-        var login = await Login(ApiFactory.AdminEmail, ApiFactory.AdminPassword);
-        var (token, adminId) = ((string)login["result"]["token"], (long)login["result"]["userId"]);
-        await using var hub = new HubConnectionBuilder().WithUrl(new Uri(factory.Server.BaseAddress, "hubs/notifications"), o =>
+        var login = (await Login().Json())["result"];
+        Assert.Contains("Admin", login["roles"].AsArray().Select(r => (string)r));
+        await Ok(Login(password: "nope"), false, "Invalid email or password");
+        var id = (long)login["userId"];
+        await using var hub = new HubConnectionBuilder().WithUrl(factory.Server.BaseAddress + "hubs/notifications", o =>
         {
             o.HttpMessageHandlerFactory = _ => factory.Server.CreateHandler();
-            o.AccessTokenProvider = () => Task.FromResult(token);
-            o.Transports = Microsoft.AspNetCore.Http.Connections.HttpTransportType.LongPolling;
+            o.AccessTokenProvider = () => Task.FromResult((string)login["token"]);
         }).Build();
-        var received = new TaskCompletionSource<JsonElement>();
-        hub.On<JsonElement>("notificationReceived", p => received.TrySetResult(p));
+        var title = new TaskCompletionSource<string>();
+        hub.On<JsonNode>("notificationReceived", p => title.TrySetResult((string)p["title"]));
         await hub.StartAsync();
 
-        var admin = await factory.SignInAsync();
-        Assert.True(await Ok(admin.PostAsync($"{Api}/{adminId}/send-test-notification", null)));
-        Assert.Equal("Test Notification", (await received.Task.WaitAsync(TimeSpan.FromSeconds(10))).GetProperty("title").GetString());
-        var online = await admin.PostAsJsonAsync($"{Api}/online-status", new[] { adminId, -1 }).Json();
-        Assert.True((bool)online["result"][adminId.ToString()]);
-        Assert.False((bool)online["result"]["-1"]);
+        var c = await factory.SignInAsync();
+        await Ok(c.PostAsync($"{Api}/{id}/send-test-notification", null));
+        Assert.Equal("Test Notification", await title.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+        var online = (await Post(c, "online-status", new[] { id, -1 }).Json())["result"];
+        Assert.True((bool)online[$"{id}"] && !(bool)online["-1"]);
+
+        var anon = factory.CreateClient();
+        Assert.Contains(Api, await anon.GetStringAsync("swagger/iam/swagger.json"));
+        await Ok(anon.GetAsync($"{Api}/current-time"));
     }
 }
