@@ -75,13 +75,13 @@ public class TenantConfigurationService(ApplicationDbContext db, ICurrentUserSer
         return Response<bool>.Success(true, request.IsEnabled ? "Screen enabled successfully" : "Screen disabled successfully");
     }
 
-    public async Task<Response<List<ModuleInfoDto>>> GetTenantModulesAsync(long tenantId) =>
+    public async Task<Response<List<ModuleInfoDto>>> GetTenantModulesAsync(long tenantId) => await Find(tenantId) == null ? Response<List<ModuleInfoDto>>.Failure(NotFound) :
         Response<List<ModuleInfoDto>>.Success(await db.Modules.Where(m => m.IsActive).OrderBy(m => m.DisplayOrder)
             .Select(m => new ModuleInfoDto { ModuleId = m.Id, Name = m.Name, Code = m.Code,
                 IsEnabled = !db.TenantModules.Any(x => x.TenantId == tenantId && x.ModuleId == m.Id && !x.IsEnabled) })
             .ToListAsync(), "Tenant modules retrieved successfully");
 
-    public async Task<Response<List<ScreenInfoDto>>> GetTenantScreensAsync(long tenantId) =>
+    public async Task<Response<List<ScreenInfoDto>>> GetTenantScreensAsync(long tenantId) => await Find(tenantId) == null ? Response<List<ScreenInfoDto>>.Failure(NotFound) :
         Response<List<ScreenInfoDto>>.Success(await db.Screens.Where(s => s.IsActive).OrderBy(s => s.DisplayOrder)
             .Select(s => new ScreenInfoDto { ScreenId = s.Id, ModuleId = s.ModuleId, Name = s.Name, Code = s.Code, Route = s.Route,
                 IsEnabled = !db.TenantScreens.Any(x => x.TenantId == tenantId && x.ScreenId == s.Id && !x.IsEnabled) })

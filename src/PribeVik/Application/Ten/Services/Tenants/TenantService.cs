@@ -14,7 +14,7 @@ namespace PribeVik.Application.Ten.Services.Tenants;
 public class TenantService(ApplicationDbContext db, ICurrentUserService currentUser) : CrudService<Tenant>(db, "Tenant"), ITenantService
 {
     private async Task<string> Validate(Tenant t) =>
-        await Set.AnyAsync(x => x.Id != t.Id && x.Domain == t.Domain) ? "Domain already exists"
+        !string.IsNullOrEmpty(t.Domain) && await Set.AnyAsync(x => x.Id != t.Id && x.Domain == t.Domain) ? "Domain already exists"
         : !string.IsNullOrEmpty(t.Code) && await Set.AnyAsync(x => x.Id != t.Id && x.Code == t.Code) ? "Code already exists" : null;
 
     public async Task<Response<CreateTenantResDto>> CreateTenantAsync(CreateTenantReqDto request, long? ownerUserId)
@@ -41,7 +41,7 @@ public class TenantService(ApplicationDbContext db, ICurrentUserService currentU
     }
 
     public async Task<Response<List<CreateTenantResDto>>> GetAllTenantsAsync() =>
-        Response<List<CreateTenantResDto>>.Success(await Set.OrderBy(t => t.Name).ProjectToType<CreateTenantResDto>().ToListAsync(), "Tenants retrieved successfully");
+        Response<List<CreateTenantResDto>>.Success(await Set.OrderByDescending(t => t.Id).ProjectToType<CreateTenantResDto>().ToListAsync(), "Tenants retrieved successfully");
 
     public Task<Response<bool>> UpdateTenantAsync(long id, CreateTenantReqDto request) => UpdateAsync(id, request, Validate);
 
