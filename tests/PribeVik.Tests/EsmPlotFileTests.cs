@@ -53,6 +53,7 @@ public class EsmPlotFileTests(ApiFactory factory)
         Equal(1, await Count($"{P}?blockId={block}&status=Available"));
         True(await Move("release", b));
         Equal('P', await Head($"{P}/download-report?format=excel"));
+        Contains("Corner, ParkFacing", new StreamReader(new System.IO.Compression.ZipArchive(new MemoryStream(await c.GetByteArrayAsync($"{P}/download-report?format=excel&keyword={who}"))).GetEntry("xl/sharedStrings.xml").Open()).ReadToEnd());
         True(await Del($"{P}/{b}"));
     }
 

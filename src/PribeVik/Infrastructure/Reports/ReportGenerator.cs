@@ -28,7 +28,7 @@ public static class ReportGenerator
     public static (List<string> Headers, List<IReadOnlyList<object>> Rows) Table<T>(IEnumerable<T> items)
     {
         var properties = typeof(T).GetProperties()
-            .Where(p => p.PropertyType == typeof(string) || !typeof(System.Collections.IEnumerable).IsAssignableFrom(p.PropertyType))
+            .Where(p => !p.IsDefined(typeof(System.Text.Json.Serialization.JsonIgnoreAttribute), true))
             .ToList();
         return (properties.Select(p => p.Name).ToList(),
             items.Select(i => (IReadOnlyList<object>)properties.Select(p => p.GetValue(i)).ToList()).ToList());
@@ -115,6 +115,7 @@ public static class ReportGenerator
         null => "",
         DateTime d => d.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture),
         IFormattable f => f.ToString(null, CultureInfo.InvariantCulture),
+        System.Collections.IEnumerable e and not string => string.Join(", ", e.Cast<object>()),
         _ => value.ToString()
     };
 }

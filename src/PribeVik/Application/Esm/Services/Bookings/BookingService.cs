@@ -64,7 +64,7 @@ public class BookingService(ApplicationDbContext db) : CrudService<Booking>(db, 
     {
         var b = (await GetBookingByIdAsync(id)).Result;
         if (b == null) return Response<byte[]>.Failure(NotFound);
-        var f = await Db.PlotFiles.Where(p => p.Id == b.PlotFileId).Select(p => new { p.PlotNo, Block = p.Block.Name, Size = p.PlotSize.Name }).FirstAsync();
+        var f = await Db.PlotFiles.IgnoreQueryFilters().Where(p => p.Id == b.PlotFileId).Select(p => new { p.PlotNo, Block = p.Block.Name, Size = p.PlotSize.Name }).FirstAsync();
         var cnic = await Db.Customers.Where(c => c.Id == b.CustomerId).Select(c => c.CNIC).FirstOrDefaultAsync();
         static object[] Row(string label, object value) => [label, value, "", "", "", ""];
         var rows = new List<IReadOnlyList<object>>
