@@ -69,6 +69,7 @@ public class FmsTests(ApiFactory factory)
         await Post("gl-periods", next);
         Refused("Total debit must equal total credit", await Post("gl-journals", J(100, 90)));
         Refused("Each line needs exactly one of debit or credit above zero", await Post("gl-journals", J(100, 90, 10)));
+        Refused("GL account not found", await Post("gl-journals", new { journalDate = "2101-02-10", lines = new object[] { new { glAccountId = cash, debit = 1 }, new { glAccountId = 0, credit = 1 } } }));
 
         var journal = (await Post("gl-journals", J(1, 1)))["result"];
         id = (long)journal["id"];

@@ -18,11 +18,13 @@ public class GlJournalService(ApplicationDbContext db) : CrudService<GlJournal>(
     {
         var lines = r.Lines ?? new();
         var date = r.JournalDate.Date;
+        var ids = lines.Select(l => l.GlAccountId).Distinct().ToList();
         var period = await Db.GlPeriods.FirstOrDefaultAsync(p => p.Status == GlPeriodStatus.Open && p.StartDate <= date && p.EndDate >= date);
         var error = lines.Count < 2 ? "A journal needs at least two lines"
             : lines.Any(l => l.Debit > 0 == l.Credit > 0) ? "Each line needs exactly one of debit or credit above zero"
             : lines.Sum(l => l.Debit) != lines.Sum(l => l.Credit) ? "Total debit must equal total credit"
-            : period == null ? "Journal date is not in an open period" : null;
+            : period == null ? "Journal date is not in an open period"
+            : await Db.GlAccounts.CountAsync(a => ids.Contains(a.Id)) < ids.Count ? "GL account not found" : null;
         if (error != null) return error;
         Db.GlJournalLines.RemoveRange(j.Lines);
         r.Adapt(j);
