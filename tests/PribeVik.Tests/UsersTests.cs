@@ -52,6 +52,7 @@ public class UsersTests(ApiFactory factory)
         var token = Token(email);
         Task Reset(string confirmPassword, bool ok) => Ok(Post(anon, "reset-password", new { email, token, newPassword = "New@1", confirmPassword }), ok);
         await Reset("x", false);
+        await Ok(Post(anon, "reset-password", new { email, token }), false);
         await Reset("New@1", true);
         Task Change(string currentPassword, bool ok) => Ok(Post(user, "me/change-password", new { currentPassword, newPassword = "N@2", confirmPassword = "N@2" }), ok);
         await Change("wrong", false);
@@ -85,7 +86,7 @@ public class UsersTests(ApiFactory factory)
         Assert.EndsWith($"/iam/users/{b}?readOnly=false", (string)(await Get(c, $"{b}/share?readOnly=false"))["url"]);
         await Ok(Post(c, "bulk", new { userIds = new[] { a, b }, isActive = false, roleId = role }));
         Assert.Equal(2, (int)(await Get(c, $"?keyword={tag}&isActive=false&roleId={role}"))["totalCount"]);
-        foreach (var (format, start) in new[] { ("excel", "PK"), ("pdf", "%PDF"), ("csv", "Id,") })
+        foreach (var (format, start) in new[] { ("excel", "PK"), ("", "PK"), ("pdf", "%PDF"), ("csv", "Id,") })
             Assert.StartsWith(start, await c.GetStringAsync($"{Api}/export?exportFormat={format}&keyword={tag}"));
         var me = (long)(await Get(c, "me"))["id"];
         Assert.True((int)(await Get(c, $"{me}/activity?fromDate=2000-1-1"))["totalCount"] > 0);

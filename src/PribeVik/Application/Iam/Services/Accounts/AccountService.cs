@@ -51,6 +51,7 @@ public class AccountService(ApplicationDbContext db, ICurrentUserService current
     private Task<User> FindAsync(long id) => Users.FirstOrDefaultAsync(u => u.Id == id);
     private static Response<T> Fail<T>(string message) => Response<T>.Failure(message);
     private static Response<T> Ok<T>(T result, string message) => Response<T>.Success(result, message);
+    private static string PasswordError(string p, string c) => string.IsNullOrEmpty(p) ? "Password is required" : p != c ? "New password and confirmation do not match" : null;
 
     private async Task<Response<bool>> WithUser(long id, Func<User, Task<string>> change, string message)
     {
@@ -120,7 +121,7 @@ public class AccountService(ApplicationDbContext db, ICurrentUserService current
     {
         var user = await Db.Users.FirstOrDefaultAsync(u => u.Id == Me);
         if (user == null) return Fail<bool>(NotFound);
-        if (request.NewPassword != request.ConfirmPassword) return Fail<bool>("New password and confirmation do not match");
+        if (PasswordError(request.NewPassword, request.ConfirmPassword) is { } error) return Fail<bool>(error);
         if (!Verify(user, request.CurrentPassword)) return Fail<bool>("Current password is incorrect");
         user.PasswordHash = Hasher.HashPassword(user, request.NewPassword);
         await Db.SaveChangesAsync();
@@ -140,7 +141,7 @@ public class AccountService(ApplicationDbContext db, ICurrentUserService current
 
     public async Task<Response<bool>> ResetPassword(ResetPasswordRequestDto request)
     {
-        if (request.NewPassword != request.ConfirmPassword) return Fail<bool>("New password and confirmation do not match");
+        if (PasswordError(request.NewPassword, request.ConfirmPassword) is { } error) return Fail<bool>(error);
         var user = await ByEmail(request.Email).FirstOrDefaultAsync(u => u.PasswordResetToken != null && u.PasswordResetToken == request.Token);
         if (user == null || user.PasswordResetTokenExpiry < DateTime.UtcNow) return Fail<bool>("Invalid or expired token");
         user.PasswordHash = Hasher.HashPassword(user, request.NewPassword);
@@ -215,8 +216,12 @@ public class AccountService(ApplicationDbContext db, ICurrentUserService current
         return Ok(bytes, "Users exported successfully");
     }
 
-    public Task<Response<bool>> DeleteUser(long userId) => DeleteAsync(userId, u => Task.FromResult(
-        u.TenantId != currentUser.TenantId ? NotFound : u.Id == Me ? "You cannot delete your own account" : null));
+    public Task<Response<bool>> DeleteUser(long userId) => DeleteAsync(userId, u =>
+    {
+        var error = u.TenantId != currentUser.TenantId ? NotFound : u.Id == Me ? "You cannot delete your own account" : null;
+        if (error == null) Db.UserRoles.RemoveRange(Db.UserRoles.Where(r => r.UserId == u.Id));
+        return Task.FromResult(error);
+    });
 
     public async Task<Response<GetUserProfileAccessResponseDto>> GetUserProfileAccessAsync(long userId)
     {

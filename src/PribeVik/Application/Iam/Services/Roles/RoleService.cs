@@ -37,6 +37,10 @@ public class RoleService(ApplicationDbContext db) : CrudService<Role>(db, "Role"
         return Response<bool>.Success(true, role.IsActive ? "Role activated successfully" : "Role deactivated successfully");
     }
 
-    public Task<Response<bool>> DeleteRole(long id) =>
-        DeleteAsync(id, async r => await Db.UserRoles.AnyAsync(ur => ur.RoleId == r.Id) ? "Role is assigned to users and cannot be deleted" : null);
+    public Task<Response<bool>> DeleteRole(long id) => DeleteAsync(id, async r =>
+    {
+        if (await Db.UserRoles.AnyAsync(ur => ur.RoleId == r.Id)) return "Role is assigned to users and cannot be deleted";
+        Db.RoleScreenPermissions.RemoveRange(Db.RoleScreenPermissions.Where(p => p.RoleId == r.Id));
+        return null;
+    });
 }

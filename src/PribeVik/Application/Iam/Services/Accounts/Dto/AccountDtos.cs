@@ -93,7 +93,7 @@ public class GetUserListingRequestDto : PagedRequestDto
 
 public class ExportUsersRequestDto : GetUserListingRequestDto
 {
-    public string ExportFormat { get; set; } = "excel";
+    public string ExportFormat { get; set => field = value ?? "excel"; } = "excel";
 }
 
 public class GetUserListingResponseDto
