@@ -56,7 +56,6 @@ public class ExternalAuthService(ApplicationDbContext db, IHttpClientFactory htt
         }, "Signed in successfully");
     }
 
-    // Linking changes who can sign in as the user: the caller must be signed in and the user in his tenant.
 
     public async Task<Response<bool>> LinkExternalAccountAsync(long userId, string provider, string providerId)
     {
