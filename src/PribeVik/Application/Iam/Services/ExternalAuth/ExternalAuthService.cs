@@ -56,7 +56,6 @@ public class ExternalAuthService(ApplicationDbContext db, IHttpClientFactory htt
         }, "Signed in successfully");
     }
 
-
     public async Task<Response<bool>> LinkExternalAccountAsync(long userId, string provider, string providerId)
     {
         provider = Provider(provider);
