@@ -143,7 +143,7 @@ public class ApplicationDbContext(DbContextOptions<ApplicationDbContext> options
                 Action = action,
                 Changes = JsonSerializer.Serialize(changes ?? Changes(entry, _ => true)),
                 UserId = userId,
-                TenantId = entry.Entity is TenantEntity te ? te.TenantId : CurrentTenantId,
+                TenantId = entry.Entity switch { TenantEntity te => te.TenantId, User u => u.TenantId, _ => CurrentTenantId },
                 Timestamp = now,
                 CreatedAt = now,
                 CreatedBy = userId
