@@ -34,16 +34,7 @@ public class AccountService(ApplicationDbContext db, ICurrentUserService current
         if (user == null) return Fail<AuthenticationResponseDto>("Invalid email or password");
         if (!user.IsActive) return Fail<AuthenticationResponseDto>("User is inactive");
         if (!await Db.Tenants.AnyAsync(t => t.Id == user.TenantId && t.IsActive)) return Fail<AuthenticationResponseDto>("Tenant is inactive");
-        user.LastLoginAt = DateTime.UtcNow;
-        await Db.SaveChangesAsync();
-        var roles = await Db.UserRoles.IgnoreQueryFilters().Where(r => r.UserId == user.Id && r.TenantId == user.TenantId && !r.IsDeleted)
-            .Select(r => r.Role.Name).ToListAsync();
-        var (token, expiresAt) = jwt.CreateToken(user, user.TenantId, roles);
-        return Ok(new AuthenticationResponseDto
-        {
-            Token = token, ExpiresAt = expiresAt, UserId = user.Id, TenantId = user.TenantId, Email = user.Email,
-            FullName = $"{user.FirstName} {user.LastName}".Trim(), Roles = roles
-        }, "Signed in successfully");
+        return Ok(await jwt.SignInAsync(user, user.TenantId), "Signed in successfully");
     }
 
     private long Me => currentUser.UserId;

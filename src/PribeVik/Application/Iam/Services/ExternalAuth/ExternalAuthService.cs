@@ -45,15 +45,7 @@ public class ExternalAuthService(ApplicationDbContext db, IHttpClientFactory htt
         if (!user.IsActive) return Response<AuthenticationResponseDto>.Failure("User is inactive");
         if (!await db.UserExternalLogins.AnyAsync(l => l.UserId == user.Id && l.Provider == provider))
             db.UserExternalLogins.Add(new UserExternalLogin { UserId = user.Id, Provider = provider, ProviderId = providerId });
-        user.LastLoginAt = DateTime.UtcNow;
-        await db.SaveChangesAsync();
-
-        var roles = await db.UserRoles.IgnoreQueryFilters().Where(ur => ur.UserId == user.Id && ur.TenantId == tenant.Id && !ur.IsDeleted).Select(ur => ur.Role.Name).ToListAsync();
-        var (token, expiresAt) = jwt.CreateToken(user, tenant.Id, roles);
-        return Response<AuthenticationResponseDto>.Success(new AuthenticationResponseDto
-        {
-            Token = token, ExpiresAt = expiresAt, UserId = user.Id, TenantId = tenant.Id, Email = user.Email, FullName = $"{user.FirstName} {user.LastName}".Trim(), Roles = roles
-        }, "Signed in successfully");
+        return Response<AuthenticationResponseDto>.Success(await jwt.SignInAsync(user, tenant.Id), "Signed in successfully");
     }
 
     public async Task<Response<bool>> LinkExternalAccountAsync(long userId, string provider, string providerId)

@@ -25,7 +25,6 @@ public class TenantSwitchService(ApplicationDbContext db, JwtTokenService jwt) :
     {
         if (!(await Accessible(userId)).Contains(tenantId)) return Response<string>.Failure("You have no access to this tenant");
         var user = await db.Users.FirstAsync(u => u.Id == userId);
-        var roles = await db.UserRoles.IgnoreQueryFilters().Where(ur => ur.UserId == userId && ur.TenantId == tenantId && !ur.IsDeleted).Select(ur => ur.Role.Name).ToListAsync();
-        return Response<string>.Success(jwt.CreateToken(user, tenantId, roles).Token, "Tenant switched successfully");
+        return Response<string>.Success(jwt.CreateToken(user, tenantId, await jwt.RoleNamesAsync(userId, tenantId)).Token, "Tenant switched successfully");
     }
 }
