@@ -48,6 +48,11 @@ public abstract class CrudService<TEntity>(ApplicationDbContext db, string entit
         }
     }
 
+    /// <summary>
+    /// The next number of a numbered document, e.g. "BK-000001"; deleted rows keep their numbers.
+    /// </summary>
+    protected async Task<string> NextNumberAsync(string prefix) => $"{prefix}-{await Set.IgnoreQueryFilters().CountAsync() + 1:D6}";
+
     protected async Task<Response<TDto>> GetByIdAsync<TDto>(long id)
     {
         var dto = await Set.Where(e => e.Id == id).ProjectToType<TDto>().FirstOrDefaultAsync();

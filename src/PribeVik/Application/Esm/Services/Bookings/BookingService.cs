@@ -25,7 +25,7 @@ public class BookingService(ApplicationDbContext db) : CrudService<Booking>(db, 
         if (price == null) return Response<CreateBookingResDto>.Failure("No active base price rule for this plot file");
 
         var booking = request.Adapt<Booking>();
-        booking.BookingNo = $"BK-{await Set.IgnoreQueryFilters().CountAsync() + 1:D6}";
+        booking.BookingNo = await NextNumberAsync("BK");
         booking.TotalPrice = price.Value;
         booking.NetPrice = price.Value - request.DiscountAmount;
         booking.Status = BookingStatus.Active;

@@ -34,7 +34,7 @@ public class GlJournalService(ApplicationDbContext db) : CrudService<GlJournal>(
 
     public async Task<Response<CreateGlJournalResDto>> CreateAsync(CreateGlJournalReqDto request)
     {
-        var journal = new GlJournal { JournalNo = $"JV-{await Set.IgnoreQueryFilters().CountAsync() + 1:D6}" };
+        var journal = new GlJournal { JournalNo = await NextNumberAsync("JV") };
         var error = await Apply(journal, request);
         return error != null ? Response<CreateGlJournalResDto>.Failure(error) : await base.CreateAsync<CreateGlJournalResDto>(journal);
     }

@@ -56,7 +56,7 @@ public class PaymentService(ApplicationDbContext db) : CrudService<Payment>(db, 
     public async Task<Response<CreatePaymentResDto>> CreatePaymentAsync(CreatePaymentReqDto request)
     {
         var payment = request.Adapt<Payment>();
-        payment.PaymentNo = $"PAY-{await Set.IgnoreQueryFilters().CountAsync() + 1:D6}";
+        payment.PaymentNo = await NextNumberAsync("PAY");
         var res = await base.CreateAsync<CreatePaymentResDto>(payment, Validate);
         if (res.IsSuccess) await Settle(payment.VoucherId);
         return res;
