@@ -95,7 +95,7 @@ public class CrmTests(ApiFactory factory)
         Assert.Equal("Won", (string)(await Get($"opportunities/{deal}"))["pipelineStageName"]);
 
         Assert.Contains("has opportunities", (string)(await Call("DELETE", $"pipelines/{pipelineId}"))["message"]);
-        Assert.True(await Ok("DELETE", $"pipelines/{other}"));
+        Assert.Equal("Pipeline is in use", (string)(await Call("DELETE", $"pipelines/{other}"))["message"]);
     }
 
     [Fact]

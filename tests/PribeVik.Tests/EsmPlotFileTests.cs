@@ -66,6 +66,7 @@ public class EsmPlotFileTests(ApiFactory factory)
             .Where(r => (bool)r["isActive"] && (int)r["featureType"] == 0).Sum(r => (decimal)r["premiumPercentage"]) / 100), 2);
         var file = await File(U());
         var id = (long)(await Book(file))["result"]["id"];
+        False(await Del("api/crm/customers/" + cust));
         var booking = await R($"{B}/{id}");
         Equal(net, (decimal)booking["totalPrice"]);
         var v = booking["vouchers"].AsArray();

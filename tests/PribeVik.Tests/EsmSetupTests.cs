@@ -66,6 +66,8 @@ public class EsmSetupTests(ApiFactory factory) : IAsyncLifetime
         var id = await Post("blocks", new { code = "X" + _u });
         foreach (var res in new[] { Send("blocks", block), _c.PutAsJsonAsync($"api/esm/blocks/{id}", block).Json() })
             Assert.Equal("Code already exists", (string)(await res)["message"]);
+        await _c.DeleteAsync($"api/esm/blocks/{id}");
+        Assert.False((bool)(await Send("block-streets", new { blockId = id }))["isSuccess"]);
     }
 
     [Fact]

@@ -77,6 +77,10 @@ public class ApplicationDbContext(DbContextOptions<ApplicationDbContext> options
     {
         modelBuilder.Entity<PlotFileTransferRequest>().HasOne(x => x.FromCustomer).WithMany().HasForeignKey(x => x.FromCustomerId);
         modelBuilder.Entity<PlotFileTransferRequest>().HasOne(x => x.ToCustomer).WithMany().HasForeignKey(x => x.ToCustomerId);
+        // Rows that only qualify their parent go with it; any other live row that refers to a record keeps it from being deleted.
+        foreach (var fk in new[] { typeof(UserComment), typeof(UserExternalLogin), typeof(UserTenantAccess), typeof(TenantModule), typeof(TenantScreen) }
+            .SelectMany(t => modelBuilder.Model.FindEntityType(t).GetForeignKeys()))
+            fk.DeleteBehavior = DeleteBehavior.ClientCascade;
 
         foreach (var entityType in modelBuilder.Model.GetEntityTypes().Where(t => typeof(BaseEntity).IsAssignableFrom(t.ClrType)))
         {

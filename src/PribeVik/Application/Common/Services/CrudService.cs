@@ -33,12 +33,16 @@ public abstract class CrudService<TEntity>(ApplicationDbContext db, string entit
         CreateAsync<TRes>(request.Adapt<TEntity>(), validate);
 
     /// <summary>
-    /// Saves the changes; a reference to a row that does not exist gives a failure message.
+    /// Saves the changes; a reference to a row that does not exist or is deleted gives a failure message.
     /// </summary>
     protected async Task<string> SaveAsync()
     {
         try
         {
+            foreach (var entry in Db.ChangeTracker.Entries<TEntity>().Where(e => e.State is EntityState.Added or EntityState.Modified).ToList())
+                foreach (var fk in entry.Metadata.GetForeignKeys())
+                    if (entry.Property(fk.Properties[0].Name).CurrentValue is { } key && await Db.FindAsync(fk.PrincipalEntityType.ClrType, key) is not BaseEntity { IsDeleted: false })
+                        return $"{entityName} refers to a record that does not exist";
             await Db.SaveChangesAsync();
             return null;
         }
@@ -82,6 +86,14 @@ public abstract class CrudService<TEntity>(ApplicationDbContext db, string entit
         if (entity == null) return Response<bool>.Failure(NotFound);
         var error = validate == null ? null : await validate(entity);
         if (error != null) return Response<bool>.Failure(error);
+        foreach (var fk in Db.Model.FindEntityType(typeof(TEntity)).GetReferencingForeignKeys())
+        {
+            var rows = (IQueryable<BaseEntity>)typeof(DbContext).GetMethod(nameof(DbContext.Set), Type.EmptyTypes).MakeGenericMethod(fk.DeclaringEntityType.ClrType).Invoke(Db, null);
+            // Loaded rows of a ClientCascade key are deleted with the entity.
+            if ((await rows.Where(e => EF.Property<long?>(e, fk.Properties[0].Name) == id).ToListAsync()).Any(e => Db.Entry(e).State != EntityState.Deleted)
+                && fk.DeleteBehavior != DeleteBehavior.ClientCascade)
+                return Response<bool>.Failure($"{entityName} is in use");
+        }
         Set.Remove(entity);
         await Db.SaveChangesAsync();
         return Response<bool>.Success(true, $"{entityName} deleted successfully");
