@@ -24,11 +24,11 @@ public class EsmRequestTests(ApiFactory factory)
     private Task<long> Customer() => Id("crm/customers", new MultipartFormDataContent { { new StringContent("Ali"), "FirstName" } });
 
     // Priced 1000: 100 down, 3 monthly 300s. Posts the body to route.
-    private async Task<(long Id, long File, long Customer, object Body)> Booking(long? customer = null, string route = "esm/bookings")
+    private async Task<(long Id, long File, long Customer, object Body)> Booking(long? customer = null, string route = "esm/bookings", int n = 3)
     {
         var size = await Id("esm/plot-sizes", new { });
         await Call("esm/base-price-rules", new { plotSizeId = size, basePrice = 1000, effectiveFrom = DateTime.Today.AddDays(-1), isActive = true });
-        var plan = await Id("esm/payment-plan-configs", new { downPaymentPercentage = 10, numberOfInstallments = 3, installmentIntervalMonths = 1, isActive = true });
+        var plan = await Id("esm/payment-plan-configs", new { downPaymentPercentage = 10, numberOfInstallments = n, installmentIntervalMonths = 1, isActive = true });
         var file = await Id("esm/plot-files", new { fileNo = Guid.NewGuid().ToString(), blockId = await Id("esm/blocks", new { }), plotSizeId = size });
         customer ??= await Customer();
         var body = new { plotFileId = file, customerId = customer, paymentPlanConfigId = plan, bookingDate = DateTime.Today };
@@ -70,6 +70,7 @@ public class EsmRequestTests(ApiFactory factory)
         Assert.Equal(450m, (decimal)b["netPrice"]);
         Assert.Equal([100m, 250m, 100m, 0m], Vouchers(b, "amount"));
         Assert.Equal([0m, 0m, 2m, 3m], Vouchers(b, "status"));
+        Assert.NotNull(b["vouchers"][2]["paidDate"]);
     }
 
     [Fact]
@@ -81,6 +82,7 @@ public class EsmRequestTests(ApiFactory factory)
         var b = await Bk(booking);
         Assert.Equal(1, (int)b["status"]);
         Assert.Equal([2m, 3m, 3m, 3m], Vouchers(b, "status"));
+        Assert.Equal("Booking is not active", (string)(await Call(Api + "refund-requests", new { bookingId = booking, refundAmount = 50 }))["message"]);
         var f = await Pf(file);
         Assert.Equal((0, null), ((int)f["status"], (long?)f["customerId"]));
     }
@@ -90,7 +92,8 @@ public class EsmRequestTests(ApiFactory factory)
     {
         var (_, first, customer, _) = await Booking();
         var (second, secondFile, _, _) = await Booking(customer);
-        var foreign = (await Booking()).File;
+        var (one, foreign, _, _) = await Booking(n: 0);
+        Assert.Equal([1000m], Vouchers(await Bk(one), "amount"));
         await Approve<long[]>("merge-requests", f => new { customerId = customer, plotFileIds = f }, [first, secondFile], [first], [first, foreign]);
         Assert.Equal(3, (int)(await Pf(secondFile))["status"]);
         Assert.Equal(2, (int)(await Bk(second))["status"]);

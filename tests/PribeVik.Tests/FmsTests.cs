@@ -106,8 +106,10 @@ public class FmsTests(ApiFactory factory)
         await Put($"payments/{first}", Pay(400));
         await Voucher(1, 400);
         Refused("Payment is above the voucher's unpaid amount", await Post("payments", Pay(601)));
+        var cheque = Id(await Post("payments", Pay(600, 0)));
         var last = Id(await Post("payments", Pay(600)));
         await Voucher(2, 1000, "2030-01-05T00:00:00");
+        Ok(await Put($"payments/{cheque}", Pay(600, 2)));
         Assert.Equal(600m, (decimal)(await Get($"payments/{last}"))["amount"]);
         Assert.EndsWith("-00", (string)(await Get("payments?keyword=" + u))["items"][0]["voucherNo"]);
         await Delete($"payments/{last}");

@@ -29,8 +29,8 @@ public class BookingService(ApplicationDbContext db) : CrudService<Booking>(db, 
         booking.TotalPrice = price.Value;
         booking.NetPrice = price.Value - request.DiscountAmount;
         booking.Status = BookingStatus.Active;
-        var down = Math.Round(booking.NetPrice * plan.DownPaymentPercentage / 100, 2);
         var n = plan.NumberOfInstallments;
+        var down = n == 0 ? booking.NetPrice : Math.Round(booking.NetPrice * plan.DownPaymentPercentage / 100, 2);
         var each = n == 0 ? 0 : Math.Round((booking.NetPrice - down) / n, 2);
         for (var i = 0; i <= n; i++)
             booking.Vouchers.Add(new Voucher

@@ -1,8 +1,10 @@
+using Microsoft.EntityFrameworkCore;
 using PribeVik.Application.Esm.Interfaces;
 using PribeVik.Application.Esm.Services.PlotFileDiscountRequests.Dtos;
 using PribeVik.Application.Esm.Services.PlotFileRequests;
 using PribeVik.Application.Iam.Interfaces;
 using PribeVik.Domain.Esm;
+using PribeVik.Domain.Fms;
 using PribeVik.Infrastructure.Persistence;
 
 namespace PribeVik.Application.Esm.Services.PlotFileDiscountRequests;
@@ -33,6 +35,8 @@ public class PlotFileDiscountRequestService(ApplicationDbContext db, ICurrentUse
             voucher.Amount -= cut;
             left -= cut;
             if (voucher.Amount == voucher.PaidAmount) voucher.Status = voucher.PaidAmount > 0 ? VoucherStatus.Paid : VoucherStatus.Cancelled;
+            if (voucher.Status == VoucherStatus.Paid) voucher.PaidDate = await Db.Payments.Where(p => p.VoucherId == voucher.Id
+                && p.Status == PaymentStatus.Completed && p.ClearingStatus == PaymentClearingStatus.Cleared).MaxAsync(p => (DateTime?)p.PaymentDate);
             if (left == 0) break;
         }
         return null;

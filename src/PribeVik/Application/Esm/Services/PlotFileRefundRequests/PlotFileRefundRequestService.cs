@@ -17,6 +17,7 @@ public class PlotFileRefundRequestService(ApplicationDbContext db, ICurrentUserS
     {
         var booking = await FindBookingAsync(request.BookingId);
         if (booking == null) return "Booking not found";
+        if (booking.Status != BookingStatus.Active) return "Booking is not active";
         return request.RefundAmount <= 0 || request.RefundAmount > booking.Vouchers.Sum(v => v.PaidAmount)
             ? "Refund amount must be above zero and not above the paid amount" : null;
     }

@@ -33,7 +33,7 @@ public class PaymentService(ApplicationDbContext db) : CrudService<Payment>(db, 
         if (voucher == null) return "Voucher not found";
         if (voucher.Status == VoucherStatus.Cancelled) return "Voucher is cancelled";
         var paid = (await Settled(p.VoucherId).Where(x => x.Id != p.Id).Select(x => x.Amount).ToListAsync()).Sum();
-        return p.Amount > voucher.Amount - paid ? "Payment is above the voucher's unpaid amount" : null;
+        return p.Status == PaymentStatus.Completed && p.ClearingStatus == PaymentClearingStatus.Cleared && p.Amount > voucher.Amount - paid ? "Payment is above the voucher's unpaid amount" : null;
     }
 
     private async Task Settle(params long?[] voucherIds)
