@@ -1,5 +1,6 @@
 using System.Text;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.FileProviders;
 using Microsoft.Extensions.Options;
@@ -22,7 +23,13 @@ services.AddSwaggerExtension();
 services.AddSignalR();
 services.AddHttpContextAccessor();
 services.AddHttpClient();
-services.AddDbContext<ApplicationDbContext>(o => o.UseSqlite(configuration.GetConnectionString("DefaultConnection")));
+// SQLite's instr(), which string.Contains becomes, compares letter case; searches use one that ignores it.
+services.AddDbContext<ApplicationDbContext>(o =>
+{
+    var connection = new SqliteConnection(configuration.GetConnectionString("DefaultConnection"));
+    connection.CreateFunction("instr", (string text, string part) => text == null || part == null ? null : (int?)text.IndexOf(part, StringComparison.OrdinalIgnoreCase) + 1, true);
+    o.UseSqlite(connection, true);
+});
 services.AddScoped<JwtTokenService>();
 services.Configure<NSwagOptions>(configuration.GetSection("NSwag"));
 services.AddScoped<INSwagClientGenerationService, NSwagClientGenerationService>();

@@ -14,5 +14,6 @@ public class ClientGenerationTests(ApiFactory factory)
         var iam = await File.ReadAllTextAsync(Path.Combine(output, "iam-client.ts"));
         Assert.Contains("api/iam/users/authenticate", iam);
         Assert.DoesNotContain("api/esm/", iam);
+        Assert.DoesNotContain("class Response ", iam);
     }
 }

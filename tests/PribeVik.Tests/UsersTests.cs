@@ -75,7 +75,8 @@ public class UsersTests(ApiFactory factory)
         Assert.Equal("Admin", (string)(await Get(c, $"{b}/roles"))[0]["name"]);
         Assert.Equal("Admin", (string)(await Get(c, $"{b}/profile-access"))["roles"][0]["name"]);
         await Ok(c.DeleteAsync(r));
-        Assert.Equal("Admin", (string)(await Get(c, $"?keyword={tag}&roleId={role}"))["items"].AsArray().Single()["roles"]);
+        await Ok(Post(c, "", new { firstName = tag, password = Pw, roleIds = new[] { role } }), false, "A valid email is required");
+        Assert.Equal("Admin", (string)(await Get(c, $"?keyword={tag.ToUpper()}&roleId={role}"))["items"].AsArray().Single()["roles"]);
         await Ok(c.PutAsJsonAsync($"{u}/status", new { isActive = false, reason = "Left" }));
         await Ok(Login(email, Pw), false, "User is inactive");
         await Ok(c.PutAsync($"{u}/activate-deactivate", null));

@@ -29,6 +29,8 @@ public class NSwagClientGenerationService(
             cancellationToken.ThrowIfCancellationRequested();
             var json = swaggerProvider.GetSwagger(name).SerializeAsJson(OpenApiSpecVersion.OpenApi3_0);
             var document = await OpenApiDocument.FromJsonAsync(json, null, cancellationToken);
+            // The API's own Response would hide the fetch Response that the generated code uses.
+            if (document.Definitions.Remove("Response", out var response)) document.Definitions["ApiResponse"] = response;
             var generator = new TypeScriptClientGenerator(document, new TypeScriptClientGeneratorSettings
             {
                 ClassName = "{controller}Client"

@@ -58,6 +58,7 @@ public class AccountService(ApplicationDbContext db, ICurrentUserService current
     {
         var user = request.Id == 0 ? new User { TenantId = currentUser.TenantId, IsActive = true } : await FindAsync(request.Id);
         if (user == null) return Fail<long>(NotFound);
+        if (!System.Net.Mail.MailAddress.TryCreate(request.Email?.Trim(), out _)) return Fail<long>("A valid email is required");
         if (await Users.AnyAsync(u => u.Id != request.Id && u.Email.ToLower() == (request.Email ?? "").Trim().ToLower()))
             return Fail<long>("Email already exists");
         if (user.Id == 0 && string.IsNullOrEmpty(request.Password)) return Fail<long>("Password is required");
