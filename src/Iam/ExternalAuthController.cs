@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using PribeVik.Application.Iam.Interfaces;
 using PribeVik.Application.Iam.Services.Accounts.Dto;
 using PribeVik.Common.Models.Responses;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 
 namespace PribeVik.WebAPI.Controllers.Iam;
@@ -39,6 +40,7 @@ public class ExternalAuthController : BaseController<ExternalAuthController>
         return Ok(response);
     }
 
+    [Authorize]
     [HttpPost("link")]
     public async Task<ActionResult<Response<bool>>> LinkExternalAccount([FromBody] LinkExternalAccountRequest request)
     {
@@ -46,6 +48,7 @@ public class ExternalAuthController : BaseController<ExternalAuthController>
         return Ok(response);
     }
 
+    [Authorize]
     [HttpPost("unlink")]
     public async Task<ActionResult<Response<bool>>> UnlinkExternalAccount([FromBody] UnlinkExternalAccountRequest request)
     {

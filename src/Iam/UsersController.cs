@@ -150,7 +150,7 @@ public class UsersController : BaseController<UsersController>
         }
 
         // Unknown formats are still served, as application/octet-stream, and the extension is
-        // taken as given in lowercase. For example, "XML" gives users_export_….xml.
+        // taken as given in lowercase, excel giving .xlsx. For example, "XML" gives users_export_….xml.
         var contentType = request.ExportFormat.ToLower() switch
         {
             "excel" => "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet",
@@ -161,7 +161,7 @@ public class UsersController : BaseController<UsersController>
 
         // The timestamp is UTC and precise to the second, e.g. users_export_20240101093005.csv.
         // Two exports in the same second get the same name.
-        var fileName = $"users_export_{DateTime.UtcNow:yyyyMMddHHmmss}.{request.ExportFormat.ToLower()}";
+        var fileName = $"users_export_{DateTime.UtcNow:yyyyMMddHHmmss}.{(request.ExportFormat.ToLower() == "excel" ? "xlsx" : request.ExportFormat.ToLower())}";
         
         return File(response.Result, contentType, fileName);
     }

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -103,6 +104,13 @@ public class IamTests(ApiFactory factory)
             Assert.False(Ok(await SignIn("google", Uid(), domain: "unknown.test")));
 
             var link = new { userId = (long)google["userId"], provider = "Facebook", providerId = Uid() };
+            Assert.Equal(HttpStatusCode.Unauthorized, (await c.PostAsJsonAsync("api/external-auth/link", link)).StatusCode);
+            c.DefaultRequestHeaders.Authorization = new("Bearer", (string)google["token"]);
+            var email = Uid() + "@t.local";
+            var other = (long)(await Post("iam/users", new { firstName = "O", email, password = "Other@123" }))["result"];
+            await SignIn("microsoft", Uid(), email);
+            Assert.False(Ok(await Post("external-auth/link", link with { userId = other })));
+            Assert.False(Ok(await Post("external-auth/unlink", link with { userId = other, provider = "Microsoft" })));
             await Post("external-auth/link", link);
             Assert.False(Ok(await Post("external-auth/link", link)));
             Assert.True(Ok(await SignIn("facebook", link.providerId, "other@nowhere.test")));

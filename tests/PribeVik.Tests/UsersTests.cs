@@ -89,6 +89,7 @@ public class UsersTests(ApiFactory factory)
         Assert.Equal(2, (int)(await Get(c, $"?keyword={tag}&isActive=false&roleId={role}"))["totalCount"]);
         foreach (var (format, start) in new[] { ("excel", "PK"), ("", "PK"), ("pdf", "%PDF"), ("csv", "Id,") })
             Assert.StartsWith(start, await c.GetStringAsync($"{Api}/export?exportFormat={format}&keyword={tag}"));
+        Assert.EndsWith(".xlsx", (await c.GetAsync($"{Api}/export")).Content.Headers.ContentDisposition.FileName);
         var me = (long)(await Get(c, "me"))["id"];
         Assert.True((int)(await Get(c, $"{me}/activity?fromDate=2000-1-1"))["totalCount"] > 0);
         await Ok(c.DeleteAsync(u));

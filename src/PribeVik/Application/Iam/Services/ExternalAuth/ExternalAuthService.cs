@@ -12,7 +12,7 @@ using PribeVik.Infrastructure.Persistence;
 namespace PribeVik.Application.Iam.Services.ExternalAuth;
 
 public class ExternalAuthService(ApplicationDbContext db, IHttpClientFactory httpClientFactory, IConfiguration configuration,
-    JwtTokenService jwt) : IExternalAuthService
+    JwtTokenService jwt, ICurrentUserService currentUser) : IExternalAuthService
 {
     private static readonly string[] Providers = ["Google", "Facebook", "Microsoft"];
     private static string Provider(string name) => Providers.FirstOrDefault(p => p.Equals(name, StringComparison.OrdinalIgnoreCase));
@@ -50,6 +50,7 @@ public class ExternalAuthService(ApplicationDbContext db, IHttpClientFactory htt
 
     public async Task<Response<bool>> LinkExternalAccountAsync(long userId, string provider, string providerId)
     {
+        if (userId != currentUser.UserId) return Response<bool>.Failure("You can only change your own external accounts");
         provider = Provider(provider);
         if (provider == null) return Response<bool>.Failure("Provider must be Google, Facebook or Microsoft");
         if (!await db.Users.AnyAsync(u => u.Id == userId)) return Response<bool>.Failure("User not found");
@@ -62,6 +63,7 @@ public class ExternalAuthService(ApplicationDbContext db, IHttpClientFactory htt
 
     public async Task<Response<bool>> UnlinkExternalAccountAsync(long userId, string provider)
     {
+        if (userId != currentUser.UserId) return Response<bool>.Failure("You can only change your own external accounts");
         var login = await db.UserExternalLogins.FirstOrDefaultAsync(l => l.UserId == userId && l.Provider == Provider(provider));
         if (login == null) return Response<bool>.Failure("External account not found");
         db.UserExternalLogins.Remove(login);
