@@ -46,7 +46,7 @@ public abstract class CrudService<TEntity>(ApplicationDbContext db, string entit
             await Db.SaveChangesAsync();
             return null;
         }
-        catch (DbUpdateException e) when (e.InnerException is SqliteException { SqliteErrorCode: 19 })
+        catch (DbUpdateException e) when (e.InnerException is SqliteException { SqliteErrorCode: SQLitePCL.raw.SQLITE_CONSTRAINT })
         {
             return $"{entityName} refers to a record that does not exist";
         }
