@@ -105,7 +105,7 @@ public class ApplicationDbContext(DbContextOptions<ApplicationDbContext> options
     {
         var now = DateTime.UtcNow;
         long? userId = currentUser?.UserId is > 0 ? currentUser.UserId : null;
-        var audited = new List<(EntityEntry Entry, string Action, Dictionary<string, object> Changes)>();
+        var audited = new List<(EntityEntry<BaseEntity> Entry, string Action, Dictionary<string, object> Changes)>();
 
         foreach (var entry in ChangeTracker.Entries<BaseEntity>().ToList())
         {
@@ -143,7 +143,7 @@ public class ApplicationDbContext(DbContextOptions<ApplicationDbContext> options
             AuditLogs.Add(new AuditLog
             {
                 EntityName = entry.Metadata.ClrType.Name,
-                EntityId = ((BaseEntity)entry.Entity).Id,
+                EntityId = entry.Entity.Id,
                 Action = action,
                 Changes = JsonSerializer.Serialize(changes ?? Changes(entry, _ => true)),
                 UserId = userId,
